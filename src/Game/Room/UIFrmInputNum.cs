@@ -1,4 +1,4 @@
-using ConstString;
+using static ConstString;
 using System;
 using UnityEngine;
 

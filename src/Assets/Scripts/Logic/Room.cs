@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Messager;
 
 public static class Room
 {

@@ -186,7 +186,6 @@ public class clientSocket : TcpClient
 			}
 		
 		}
-		Thread.CurrentThread.Abort ();
 	}
 
 	public  IAsyncResult SockAsyncConnect()

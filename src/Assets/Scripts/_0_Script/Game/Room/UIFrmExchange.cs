@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ConstString;
+using static ConstString;
 
 public class UIFrmExchange : UIFrmBase
 {
@@ -26,8 +26,8 @@ public class UIFrmExchange : UIFrmBase
         Player player = Desk.Players[0];
         diamondInput.value = "1";
         curDiamondNum.text = player.m_Coin1.ToString();
-        diamondDesc.text = String.Format("当前{0}:", ConstString.Constring.CoinName[1]);
-        desc.text = String.Format("{0}{1}兑换{2}{3}", 1, ConstString.Constring.CoinName[1], 1000, ConstString.Constring.CoinName[0]);
+        diamondDesc.text = String.Format("当前{0}:", ConstString.CoinName[1]);
+        desc.text = String.Format("{0}{1}兑换{2}{3}", 1, ConstString.CoinName[1], 1000, ConstString.CoinName[0]);
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ public class UIFrmExchange : UIFrmBase
             return;
         if (diamond > player.m_Coin1)
         {
-            UIManage.Self.ShowAllSuccesTips(String.Format("您的{0}不足，无法兑换{1}。", ConstString.Constring.CoinName[1], ConstString.Constring.CoinName[0]), 5);
+            UIManage.Self.ShowAllSuccesTips(String.Format("您的{0}不足，无法兑换{1}。", ConstString.CoinName[1], ConstString.CoinName[0]), 5);
             return;
         }
         MessageLogic.SendMsg_2_77(1, diamond);

@@ -1017,7 +1017,7 @@ public class MessageLogic : MonoBehaviour
         return MessageManage.connectLoginServer(GameConfig.LoginIP, GameConfig.LoginIPBak, 4002);
     }
 
-    static void AsyncconnectLoginServer(int socketindex, CallBack_Socket_ConnectResult result)
+    static void AsyncconnectLoginServer(int socketindex, clientSocket.CallBack_Socket_ConnectResult result)
     {
         MessageManage.AsyncConnectLoginServer(GameConfig.LoginIP, GameConfig.LoginIPBak, 4002, socketindex, result);
     }

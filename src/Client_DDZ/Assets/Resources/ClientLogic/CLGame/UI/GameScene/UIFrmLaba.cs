@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;//集合容器
 using DG.Tweening;
-using ConstString;
+using static ConstString;
 
 
 //跑马灯
