@@ -13,7 +13,7 @@ public class Conn
 {
     public Socket Sock;
     public bool IsGame;            // false: login server connection
-    public Account Acc;            // after 1_1 / 2_1
+    public UserAccount Acc;            // after 1_1 / 2_1
     public int RoomIndex;          // room entered (0 none)
     public ServerSeat Seat;        // seat at a desk (null none)
 
@@ -206,7 +206,7 @@ public static partial class GameServer
         ReadStr(m, 32);                              // nick (the account's own is sent back)
         m.ReadByte();                                // platform
         int gameId = m.ReadInt32();
-        Account a = Store.ByUserid(userid);
+        UserAccount a = Store.ByUserid(userid);
         MessageData r = Msg(1, 1);
         if (a == null || a.PwdMd5 != pwd)
         {
@@ -255,7 +255,7 @@ public static partial class GameServer
     {
         m.ReadInt32();
         m.ReadInt32();
-        Account a = Store.ByUserid(ReadStr(m, 32));
+        UserAccount a = Store.ByUserid(ReadStr(m, 32));
         string pwd = ReadStr(m, 32);
         MessageData r = Msg(2, 1);
         if (a == null || a.PwdMd5 != pwd)
@@ -310,7 +310,7 @@ public static partial class GameServer
         c.Send(r);
     }
 
-    public static int ChatLevel(Account a)
+    public static int ChatLevel(UserAccount a)
     {
         return 1 + a.GameWin / 10;
     }

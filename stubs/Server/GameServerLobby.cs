@@ -51,7 +51,7 @@ public static partial class GameServer
 
     static void Lobby(Conn c, int id, MessageData m)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         MessageData r;
         switch (id)
         {
@@ -80,7 +80,8 @@ public static partial class GameServer
             case 2011: EnterRoom(c, m); break;
             case 2012:
                 {
-                    ServerRoom room = Rooms.Find(x => x.Index == m.ReadInt32());
+                    int index = m.ReadInt32();
+                    ServerRoom room = Rooms.Find(x => x.Index == index);
                     r = Msg(2, 12);
                     r.WriteDate(room.Index);
                     r.WriteDate((byte)5);            // private desk stake up to ×5
@@ -407,7 +408,7 @@ public static partial class GameServer
             c.Send(r);
             return;
         }
-        Account host = d.Seats.Select(s => s.Acc).FirstOrDefault(x => x.Uid == d.Owner) ?? Store.ByUid(d.Owner);
+        UserAccount host = d.Seats.Select(s => s.Acc).FirstOrDefault(x => x.Uid == d.Owner) ?? Store.ByUid(d.Owner);
         r.WriteDate((byte)1);
         r.WriteDate(d.Room.Index);
         r.WriteDate(d.Id);
@@ -419,7 +420,7 @@ public static partial class GameServer
     }
 
     // ---------- player data ----------
-    public static MessageData PlayerData(Account a, int type, ServerSeat seat)
+    public static MessageData PlayerData(UserAccount a, int type, ServerSeat seat)
     {
         MessageData r = Msg(3, 5);
         r.WriteDate(type);
@@ -434,7 +435,7 @@ public static partial class GameServer
     }
 
     // the part 3_5 and 3_7 share: uid .. skip byte
-    static void PlayerBlock(MessageData r, Account a)
+    static void PlayerBlock(MessageData r, UserAccount a)
     {
         r.WriteDate(a.Uid);
         r.WriteDate(ChatLevel(a));
@@ -456,7 +457,7 @@ public static partial class GameServer
     static void PlayerCard(Conn c, byte type, int uid)
     {
         ServerSeat seat = c.Seat != null ? c.Seat.Desk.Seats.FirstOrDefault(s => s.Acc.Uid == uid) : null;
-        Account a = seat != null ? seat.Acc : Store.ByUid(uid);
+        UserAccount a = seat != null ? seat.Acc : Store.ByUid(uid);
         MessageData r = Msg(3, 7);
         if (a == null)
         {
@@ -484,7 +485,7 @@ public static partial class GameServer
     // ---------- items, shop, exchange, tasks ----------
     static void UseItem(Conn c, MessageData m)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         int itemId = m.ReadInt32(), num = m.ReadInt32();
         byte useType = m.ReadByte();
         int target = m.ReadInt32();
@@ -494,7 +495,7 @@ public static partial class GameServer
         a.Bag.TryGetValue(itemId, out have);
         ServerSeat seat = c.Seat;
         ServerSeat tseat = seat != null ? seat.Desk.Seats.FirstOrDefault(s => s.Acc.Uid == target) : null;
-        Account t = tseat != null ? tseat.Acc : Store.ByUid(target);
+        UserAccount t = tseat != null ? tseat.Acc : Store.ByUid(target);
         bool car = IsCar(itemId);                    // a car's count in the bag is its expiry time
         bool ok = num > 0 && have >= (car ? Now() : num);
         if (ok && itemId == 3)                       // 加倍卡: only while the hand waits for jiabei / piao
@@ -554,7 +555,7 @@ public static partial class GameServer
 
     static void BuyItem(Conn c, int itemId, int num, byte coinType)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         ShopItem item = ShopConfig.GetShopItemByCointype(Shop, coinType, itemId);
         long cost = item != null ? item.CoinVal * num : 0;
         MessageData r = Msg(2, 76);
@@ -587,7 +588,7 @@ public static partial class GameServer
     // 2_77: diamonds (coin 1) → silver coins (coin 0), 1 : 1000
     static void Exchange(Conn c, byte coinType, int val)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         bool ok = coinType == 1 && val > 0 && a.Coins[1] >= val;
         if (ok)
         {
@@ -611,7 +612,7 @@ public static partial class GameServer
     // 2_50: task rewards. type 1 daily login prize, 2 games-played prize, 3+ achievement prizes; each once.
     static void TaskReward(Conn c, byte type)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         int[] coins = new int[7];
         bool ok = !a.Tasks.ContainsKey(1000 + type) && (type != 2 || a.GameWin + a.GameLose > 0);
         if (ok)
@@ -630,7 +631,7 @@ public static partial class GameServer
     }
 
     // ---------- chat ----------
-    static MessageData ChatMsg(byte type1, byte type2, int frmId, Account a, ServerSeat seat, string text)
+    static MessageData ChatMsg(byte type1, byte type2, int frmId, UserAccount a, ServerSeat seat, string text)
     {
         MessageData r = Msg(3, 10);
         r.WriteDate(type1);

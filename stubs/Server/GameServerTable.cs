@@ -18,7 +18,7 @@ public class ServerSeat
 {
     public ServerDesk Desk;
     public byte Site;
-    public Account Acc;
+    public UserAccount Acc;
     public bool Bot;
     public Conn Conn;
     public bool Ready;
@@ -117,9 +117,9 @@ public static partial class GameServer
     }
 
     // ---------- desks ----------
-    static Account NewBot(ServerDesk d, int site)
+    static UserAccount NewBot(ServerDesk d, int site)
     {
-        Account b = new Account { Uid = 90000 + d.Id * 10 + site, Nick = "电脑" + (d.Id * 10 + site), TouX = site + 1, Sex = site % 2 };
+        UserAccount b = new UserAccount { Uid = 90000 + d.Id * 10 + site, Nick = "电脑" + (d.Id * 10 + site), TouX = site + 1, Sex = site % 2 };
         b.Coins[0] = 1000000;
         return b;
     }
@@ -133,7 +133,7 @@ public static partial class GameServer
         return d;
     }
 
-    static ServerSeat FindSeat(Account a)
+    static ServerSeat FindSeat(UserAccount a)
     {
         foreach (ServerDesk d in Desks)
             foreach (ServerSeat s in d.Seats)
@@ -151,7 +151,7 @@ public static partial class GameServer
 
     static void SitDesk(Conn c, byte opt, int deskId, int pwd, byte dijin)
     {
-        Account a = c.Acc;
+        UserAccount a = c.Acc;
         MessageData r = Msg(3, 1);
         ServerRoom room = Rooms.Find(x => x.Index == c.RoomIndex);
         string refuse = null;
@@ -274,7 +274,7 @@ public static partial class GameServer
         r.WriteDate((byte)3);
         foreach (ServerSeat s in d.Seats)
         {
-            Account a = s.Acc;
+            UserAccount a = s.Acc;
             int state = d.Playing ? PlayerState.Gameing : s.Ready ? PlayerState.Library : PlayerState.Watch;
             r.WriteDate(s.Site);
             r.WriteDate(0);
@@ -765,11 +765,11 @@ public static partial class GameServer
     {
         MJHelper.HuFlags(s.Hand, s.Pengs, s.Gangs, from != null ? d.LastDiscard : s.Drawn, out h0, out h1);
         h0 |= 0x8000;                                                   // 赢
-        h1 |= from != null ? 0x20000000 : 0x40000000;                   // 点炮 / 自摸
+        h1 |= from != null ? 0x20000000L : 0x40000000L;                 // 点炮 / 自摸
         if (from == null && d.GangDraw) h1 |= 0x10000000;               // 杠开
         if (from != null && d.QiangGang) h1 |= 0x4000000;               // 抢杠
         else if (from != null && d.DiscardAfterGang) h1 |= 0x80000;     // 杠上炮
-        if (d.Head > d.Tail) h1 |= from == null ? 0x8000000 : 0x100;    // 海底捞 / 海底炮
+        if (d.Head > d.Tail) h1 |= from == null ? 0x8000000L : 0x100L;  // 海底捞 / 海底炮
         if (s.Liang) h1 |= 0x1000;                                      // 亮倒
         int fan = 1;
         for (int i = 0; i < FanBits0.Length; i += 2)

@@ -29,11 +29,15 @@ public static class StandInServers
         GameServer.Kick(uid, delaySeconds);
     }
 
+    // args (optional): loginPort gamePort webPort
     public static void Main(string[] args)
     {
-        Start();
+        if (args.Length == 3)
+            Start(int.Parse(args[0]), int.Parse(args[1]), int.Parse(args[2]));
+        else
+            Start();
         Console.WriteLine("login server 127.0.0.1:" + LoginPort + ", game server 127.0.0.1:" + GamePort + ", web server http://127.0.0.1:" + WebPort + "/");
-        foreach (Account a in Store.Accounts)
+        foreach (UserAccount a in Store.Accounts)
             Console.WriteLine("account " + a.Userid + " / 123456  uid " + a.Uid + "  nick " + a.Nick + "  coins " + a.Coins[0]);
         Console.WriteLine("Enter or Ctrl-C to stop");
         ManualResetEvent quit = new ManualResetEvent(false);

@@ -5,7 +5,7 @@
 using System;
 using System.Collections.Generic;
 
-public class Account
+public class UserAccount
 {
     public string Userid;          // 账号, lower-case (the client lower-cases it)
     public string PwdMd5;          // MessageData.PwdMd5(plain password), as the client sends it
@@ -35,18 +35,18 @@ public class Account
 public static class Store
 {
     public static readonly object Lock = new object();
-    public static List<Account> Accounts = new List<Account>();
+    public static List<UserAccount> Accounts = new List<UserAccount>();
     public static int NextUid = 10001;
 
     public static void Reset()
     {
         lock (Lock)
         {
-            Accounts = new List<Account>();
+            Accounts = new List<UserAccount>();
             NextUid = 10001;
             for (int i = 1; i <= 3; i++)
             {
-                Account a = Create("test" + i, MessageData.PwdMd5("123456"), "玩家" + i);
+                UserAccount a = Create("test" + i, MessageData.PwdMd5("123456"), "玩家" + i);
                 a.Coins[0] = 50000;
                 a.Coins[1] = 20;
                 a.TouX = i;
@@ -59,23 +59,23 @@ public static class Store
         }
     }
 
-    public static Account ByUserid(string userid)
+    public static UserAccount ByUserid(string userid)
     {
         lock (Lock)
             return Accounts.Find(a => string.Equals(a.Userid, userid, StringComparison.OrdinalIgnoreCase));
     }
 
-    public static Account ByUid(int uid)
+    public static UserAccount ByUid(int uid)
     {
         lock (Lock)
             return Accounts.Find(a => a.Uid == uid);
     }
 
-    public static Account Create(string userid, string pwdMd5, string nick)
+    public static UserAccount Create(string userid, string pwdMd5, string nick)
     {
         lock (Lock)
         {
-            Account a = new Account();
+            UserAccount a = new UserAccount();
             a.Userid = userid.ToLower();
             a.PwdMd5 = pwdMd5;
             a.Nick = string.IsNullOrEmpty(nick) ? userid : nick;

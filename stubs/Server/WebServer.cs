@@ -197,15 +197,6 @@ public static partial class WebServer
 		return null;
 	}
 
-	static string[] Fields =
-	{
-		"REG_URL", "REG_CHECK_USERID_URL", "REG_CHECK_NICK_URL", "REG_GET_PHONE_URL", "REG_UPDATE_URL", "URL_AUTOREGEST_INFO",
-		"URL_LOGIN_WX", "URL_API", "URL_Randomnick", "URL_USERHEAD", "URL_UplpadHead", "URL_UpLoadYuYin", "URL_BuyItem",
-		"URL_TaskInfo", "URL_PrizeInfo", "URL_ItemIco", "URL_GameIco", "URL_PayConfig", "URL_Friend", "URL_Lbs",
-		"URL_Hiddenshop", "URL_GameXml", "URL_Rank", "URL_MoneyCost", "UrlGetPrizeInfo", "UrlGetPrizeConvert",
-		"UrlGetUserInfo", "URL_CheckVer", "URLSP_Head",
-	};
-
 	static void AddRoute(string url, string key)
 	{
 		if (!url.StartsWith("http"))
@@ -237,9 +228,6 @@ public static partial class WebServer
 			}
 		}
 		string local = "http://127.0.0.1:" + Port;
-		foreach (string k in Fields)
-			if (!urls.ContainsKey(k))
-				AddRoute(local + "/" + k, k);
 		AddRoute(local + "/config/list", "CONFIG_LIST");
 		AddRoute(local + "/config/file", "CONFIG_FILE");
 		AddRoute(local + "/award/img/", "AWARD_IMG");
@@ -402,8 +390,7 @@ public static partial class WebServer
 			cfgText[name] = text;
 			cfgVer[name] = FileVer(text);
 		}
-		XmlNode names = ConfigDoc("game/hallstring").SelectSingleNode("//coinNameList");
-		CoinName = (names != null ? names.InnerText : "金币,钻石,元宝,魅力,积分,奖券,VIP积分,话费券").Split(',');
+		CoinName = ConfigDoc("game/hallstring").SelectSingleNode("//coinNameList").InnerText.Split(',');
 		AddRoute(checkUrl, "CONFIG_CHECK");
 		routes[new Uri(checkUrl).AbsolutePath] = "CONFIG_CHECK";
 	}
@@ -471,7 +458,7 @@ public static partial class WebServer
 
 	static string Md5(string s) { return MessageData.PwdMd5(s); }
 
-	static Account ByNick(string nick) { return Store.Accounts.Find(a => a.Nick == nick); }
+	static UserAccount ByNick(string nick) { return Store.Accounts.Find(a => a.Nick == nick); }
 
 	// 自动注册: 给一个没人用的账号, 密码, 昵称 (还没建号, 客户端接着用 REG_URL 注册)
 	static Reply AutoRegister(Req r)
@@ -496,7 +483,7 @@ public static partial class WebServer
 			return Json(ret("3", "账号或密码不能为空"));
 		if (Store.ByUserid(uname) != null)
 			return Json(ret("1", "账号 " + uname + " 已被注册"));
-		Account a = Store.Create(uname, r["pwd"], r["nick"]);
+		UserAccount a = Store.Create(uname, r["pwd"], r["nick"]);
 		a.Sp = r.Int("sp");
 		a.Sex = r.Int("sex");
 		a.TouX = r.Int("head");
@@ -507,6 +494,8 @@ public static partial class WebServer
 	static Reply CheckExist(Req r, bool nick)
 	{
 		string v = r["strval"];
+		if (r["skey"] != Md5(r["type"]))
+			return Json(new { type = r["type"], strval = v, ret = "2", str = "校验失败" });
 		bool taken = nick ? ByNick(v) != null : Store.ByUserid(v) != null;
 		string str = taken ? (nick ? "昵称已被使用" : "账号已被注册") : (nick ? "昵称可以使用" : "账号可以使用");
 		return Json(new { type = nick ? "2" : "1", strval = v, ret = taken ? "1" : "0", str = str });
@@ -522,9 +511,9 @@ public static partial class WebServer
 	}
 
 	// 签名 arr6 = PwdMd5(arr0+arr1+arr2+arr3+arr4+arr5), arr3 是账号的密码 md5
-	static Account Auth(Req r)
+	static UserAccount Auth(Req r)
 	{
-		Account a = Store.ByUid(r.Int("arr1"));
+		UserAccount a = Store.ByUid(r.Int("arr1"));
 		if (a == null || a.PwdMd5 != r["arr3"] || r["arr6"] != Md5(r["arr0"] + r["arr1"] + r["arr2"] + r["arr3"] + r["arr4"] + r["arr5"]))
 			return null;
 		return a;
@@ -536,7 +525,7 @@ public static partial class WebServer
 			return EditUinfo(r);
 		if (r["newuname"] != string.Empty)      // Regest.IESetPlayerInfo
 		{
-			Account a = Store.ByUid(r.Int("uid"));
+			UserAccount a = Store.ByUid(r.Int("uid"));
 			if (a != null && r["skey"] == Md5(r["uid"] + r["newuname"] + r["sex"] + r["head"]) && Store.ByUserid(r["newuname"]) == null)
 			{
 				a.Userid = r["newuname"].ToLower();
@@ -545,7 +534,7 @@ public static partial class WebServer
 			}
 			return Json(new { ret = a == null ? "1" : "0" });
 		}
-		Account b = Store.ByUserid(r["uname"]);   // Regest.IESetSexAndHead
+		UserAccount b = Store.ByUserid(r["uname"]);   // Regest.IESetSexAndHead
 		if (b != null && r["skey"] == Md5(r["uname"] + r["sp"] + r["sex"] + r["head"]))
 		{
 			b.Sex = r.Int("sex");
@@ -559,13 +548,13 @@ public static partial class WebServer
 	{
 		string type = r["arr7"], val = r["arr8"];
 		Func<string, string, object> ret = (code, msg) => new { arr0 = r["arr0"], arr1 = r["arr1"], arr7 = type, arr8 = val, result = code, msg = msg };
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		if (a == null)
 			return Json(ret("1", "验证失败, 请重新登录"));
 		switch (type)
 		{
 			case "1":
-				Account other = Store.ByUserid(val);
+				UserAccount other = Store.ByUserid(val);
 				if (val.Length < 5 || val.Length > 30)
 					return Json(ret("2", "账号长度应为5到30个字符"));
 				if (other != null && other != a)
@@ -574,7 +563,7 @@ public static partial class WebServer
 				a.Userid = val;
 				break;
 			case "2":
-				Account n = ByNick(val);
+				UserAccount n = ByNick(val);
 				if (val.Trim().Length == 0)
 					return Json(ret("2", "昵称不能为空"));
 				if (n != null && n != a)
@@ -600,17 +589,17 @@ public static partial class WebServer
 		string code = r["code"];
 		if (code == string.Empty || r["skey"] != Md5(code + r["sp"]))
 			return Json(new { ret = 1, str = "微信授权失败", uname = string.Empty, pwd = string.Empty });
-		Account a = CodeAccount("wx", code, r.Int("sp"));
+		UserAccount a = CodeAccount("wx", code, r.Int("sp"));
 		return Json(new { ret = 0, str = string.Empty, uname = a.Userid, pwd = a.PwdMd5 });
 	}
 
-	static Account CodeAccount(string kind, string code, int sp)
+	static UserAccount CodeAccount(string kind, string code, int sp)
 	{
 		if (wxCodes.ContainsKey(kind + code))
 			return Store.ByUid(wxCodes[kind + code]);
 		string name;
 		do name = kind + rnd.Next(10000000, 99999999); while (Store.ByUserid(name) != null);
-		Account a = Store.Create(name, Md5(Guid.NewGuid().ToString("N")), (kind == "wx" ? "微信用户" : "玩家") + rnd.Next(1000, 9999));
+		UserAccount a = Store.Create(name, Md5(Guid.NewGuid().ToString("N")), (kind == "wx" ? "微信用户" : "玩家") + rnd.Next(1000, 9999));
 		a.Sp = sp;
 		a.TouX = rnd.Next(1, 9);
 		wxCodes[kind + code] = a.Uid;

@@ -18,12 +18,12 @@ public static partial class WebServer
 		{
 			if (r["req_code"] == string.Empty)
 				return Api(null, 1, "登录授权失败");
-			Account t = CodeAccount("third", r["req_code"], r.Int("req_sp"));
+			UserAccount t = CodeAccount("third", r["req_code"], r.Int("req_sp"));
 			return Api(new { uname = t.Userid, pwd = t.PwdMd5, sex = t.Sex, head = t.TouX });
 		}
 		if (com == "GameVer" && task == "check")
 			return Api(new { update = VerUpdate, url = VerUrl, desc = VerDesc });
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		if (a == null)
 			return Api(null, 2, "请先登录");
 		switch (com + "/" + task)
@@ -59,7 +59,7 @@ public static partial class WebServer
 	};
 	static readonly int[] adCount = { 0, 5, 1 };
 
-	static object AdData(Account a, int type, Dictionary<string, int> bonus)
+	static object AdData(UserAccount a, int type, Dictionary<string, int> bonus)
 	{
 		WebUser u = U(a);
 		Dictionary<string, object> list = new Dictionary<string, object>();
@@ -72,7 +72,7 @@ public static partial class WebServer
 		return new { type = type, list = list, bonus = bonus, insert = new { rate = 3000, cd = 120 } };
 	}
 
-	static Reply AdBonus(Account a, int type)
+	static Reply AdBonus(UserAccount a, int type)
 	{
 		WebUser u = U(a);
 		if (!adBonus.ContainsKey(type))
@@ -89,7 +89,7 @@ public static partial class WebServer
 
 	// ---------- 宝箱: 每个房间一个, 进度是进房后累积的赢金 (账号 WinNum 的增量), 三档 ----------
 
-	static List<ServerRoom> Rooms() { return ServerRoom.Rooms ?? new List<ServerRoom>(); }
+	static List<ServerRoom> Rooms() { return GameServer.Rooms ?? new List<ServerRoom>(); }
 
 	static List<object> Boxes()
 	{
@@ -111,7 +111,7 @@ public static partial class WebServer
 		return list;
 	}
 
-	static object Jd(Account a, ServerRoom m, WebUser u)
+	static object Jd(UserAccount a, ServerRoom m, WebUser u)
 	{
 		if (u.BoxBase < 0)
 			u.BoxBase = a.WinNum;
@@ -134,7 +134,7 @@ public static partial class WebServer
 	}
 
 	// 0 进度, 1 奖品, 2 开箱领取 (进度够了才行, 随机一件奖品), 3 花 1 钻石刷新奖品
-	static Reply BoxCall(Account a, Req r, int op)
+	static Reply BoxCall(UserAccount a, Req r, int op)
 	{
 		ServerRoom m = Rooms().Find(x => x.Index == r.Int("boxid"));
 		if (m == null)
@@ -184,7 +184,7 @@ public static partial class WebServer
 
 	static int TicketUsed(int autoid) { return users.Values.Sum(x => x.Tickets.ContainsKey(autoid) ? x.Tickets[autoid] : 0); }
 
-	static object TicketInfo(Account a, object[] t)
+	static object TicketInfo(UserAccount a, object[] t)
 	{
 		int id = (int)t[0], type = (int)t[1], used;
 		U(a).Tickets.TryGetValue(id, out used);
@@ -197,12 +197,12 @@ public static partial class WebServer
 		};
 	}
 
-	static Reply TicketList(Account a, int type)
+	static Reply TicketList(UserAccount a, int type)
 	{
 		return Api(new { item = 10000 + TicketCoin(type), my_val = (int)a.Coins[TicketCoin(type)], list = tickets.Where(t => (int)t[1] == type).Select(t => TicketInfo(a, t)).ToList() });
 	}
 
-	static Reply TicketExchange(Account a, int type, int id)
+	static Reply TicketExchange(UserAccount a, int type, int id)
 	{
 		object[] t = tickets.FirstOrDefault(x => (int)x[0] == id);
 		if (t == null)
@@ -229,7 +229,7 @@ public static partial class WebServer
 		});
 	}
 
-	static object Contact(Account a)
+	static object Contact(UserAccount a)
 	{
 		Dictionary<string, string> c = U(a).Contact;
 		Func<string, string> g = k => c.ContainsKey(k) ? c[k] : string.Empty;
@@ -237,7 +237,7 @@ public static partial class WebServer
 	}
 
 	// UITicketExchangeContact 发 tel, name, address (实物要三项都有, 话费只要手机号)
-	static Reply SetContact(Account a, Req r)
+	static Reply SetContact(UserAccount a, Req r)
 	{
 		string tel = r["tel"].Trim(), name = r["name"].Trim(), addr = r["address"].Trim();
 		if (!System.Text.RegularExpressions.Regex.IsMatch(tel, "^1\\d{10}$"))

@@ -32,7 +32,7 @@ public static partial class WebServer
 	static List<FriendMsg> msgs;
 	static List<GiftRecord> gifts;
 
-	static WebUser U(Account a)
+	static WebUser U(UserAccount a)
 	{
 		WebUser u;
 		if (!users.TryGetValue(a.Uid, out u))
@@ -50,7 +50,7 @@ public static partial class WebServer
 	static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
 	// 物品或货币入账: id >= 10000 是货币 (10000+币种), 其余是背包物品
-	static void Give(Account a, int id, long count)
+	static void Give(UserAccount a, int id, long count)
 	{
 		if (id >= 10000)
 			a.Coins[id - 10000] += count;
@@ -107,7 +107,7 @@ public static partial class WebServer
 
 	static Reply UploadHead(Req r)
 	{
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		byte[] pic;
 		r.Files.TryGetValue("pic", out pic);
 		if (a == null || a.PwdMd5 != r["pwdmd5"])
@@ -122,7 +122,7 @@ public static partial class WebServer
 
 	static Reply UploadFile(Req r)
 	{
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		byte[] data;
 		r.Files.TryGetValue("sound", out data);
 		if (a == null || a.PwdMd5 != r["pwdmd5"] || data == null || data.Length == 0)
@@ -138,7 +138,7 @@ public static partial class WebServer
 
 	static Reply BagItems(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		if (a == null)
 			return Json(Fail("1", "验证失败, 请重新登录"));
 		var items = a.Bag.Where(kv => kv.Value > 0).Select(kv => new { Itemid = kv.Key, num = kv.Value.ToString(), type = "1" }).ToList();
@@ -146,7 +146,7 @@ public static partial class WebServer
 	}
 
 	// 从商城配置扣货币买物品; 非游戏货币 (真钱) 一律未支付. 返回错误提示, 成功为 null
-	static string Charge(Account a, Dictionary<string, string> item, int num)
+	static string Charge(UserAccount a, Dictionary<string, string> item, int num)
 	{
 		int coinType = int.Parse(item["CoinType"]);
 		long cost = long.Parse(item["CoinVal"]) * num;
@@ -160,7 +160,7 @@ public static partial class WebServer
 
 	static Reply BuyItem(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		int id = r.Int("arr7"), num = r.Int("arr8"), coinType = r.Int("arr9");
 		Func<string, string, object> ret = (code, msg) => new { result = code, msg = msg, arr8 = new { tid = id.ToString(), tcount = num.ToString(), coin_type = coinType.ToString() } };
 		if (a == null)
@@ -177,7 +177,7 @@ public static partial class WebServer
 
 	static Reply TaskInfo(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		int id = r.Int("arr7"), state = r.Int("arr8");
 		if (a == null)
 			return Json(Fail("1", "验证失败, 请重新登录"));
@@ -211,7 +211,7 @@ public static partial class WebServer
 	// GameWWW.GetPrize: arr7 = 1 VIP 奖励, 2 王朝, 3 登录奖励 (当天第一次给奖励, 之后推一次礼包)
 	static Reply PrizeInfo(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		string type = r["arr7"], day = r["arr8"];
 		Func<string, string, object> ret = (code, msg) => new { result = code, msg = msg, arr7 = type, arr8 = day };
 		if (a == null)
@@ -279,7 +279,7 @@ public static partial class WebServer
 
 	// ---------- 好友, 消息, 礼物 (OperWWW) ----------
 
-	static string Sms(Account a, string text, int type)
+	static string Sms(UserAccount a, string text, int type)
 	{
 		const string s = "υσξ";
 		return a.Nick + s + a.TouX + s + a.VipLevel + s + Now() + s + text + s + a.Uid + s + a.Coins[0] + s + a.Coins[3] + s + type + s + (a.Newhead > 0 ? a.Uid + "_" + a.Newhead : "null");
@@ -287,7 +287,7 @@ public static partial class WebServer
 
 	static Reply Friend(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		string oper = r["arr0"];
 		Dictionary<string, object> d = new Dictionary<string, object> { { "arr0", oper }, { "arr1", r["arr1"] }, { "arr7", r["arr7"] }, { "result", "0" }, { "msg", string.Empty } };
 		if (a == null)
@@ -296,7 +296,7 @@ public static partial class WebServer
 			d["msg"] = "验证失败, 请重新登录";
 			return Json(d);
 		}
-		Account f = Store.ByUid(r.Int("arr7"));
+		UserAccount f = Store.ByUid(r.Int("arr7"));
 		switch (oper)
 		{
 			case "1":
@@ -364,12 +364,12 @@ public static partial class WebServer
 		string oper = r["arr0"];
 		if (oper == "2")
 		{
-			Account t = Store.ByUid(r.Int("arr1"));
+			UserAccount t = Store.ByUid(r.Int("arr1"));
 			if (t == null)
 				return Json(new { result = "1", msg = "没有这个玩家", arr8 = new object[0] });
 			return Json(new { result = "0", msg = string.Empty, arr8 = t.Received.Select(kv => new { type = "2", toolid = kv.Key.ToString(), num = kv.Value.ToString() }).ToList() });
 		}
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		if (a == null)
 			return Json(new { arr0 = oper, arr1 = r["arr1"], result = "1", msg = "验证失败, 请重新登录" });
 		if (oper == "3")
@@ -393,7 +393,7 @@ public static partial class WebServer
 		}
 		if (oper == "5")
 		{
-			Account f = Store.ByUid(r.Int("arr7"));
+			UserAccount f = Store.ByUid(r.Int("arr7"));
 			int tool = r.Int("arr9"), have;
 			a.Bag.TryGetValue(tool, out have);
 			if (f == null)
@@ -407,7 +407,7 @@ public static partial class WebServer
 		return Json(new { result = "9", msg = "不支持的操作" });
 	}
 
-	static GiftRecord AddGift(Account from, Account to, int tool, int num, string sms)
+	static GiftRecord AddGift(UserAccount from, UserAccount to, int tool, int num, string sms)
 	{
 		GiftRecord g = new GiftRecord { Id = gifts.Count + 1, From = from.Uid, To = to.Uid, Tool = tool, Num = num, Time = Now(), Str = sms };
 		if (sms.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Length != 10)
@@ -419,10 +419,10 @@ public static partial class WebServer
 	// 隐藏商城礼物: 用商城价格买下直接送给 arr9
 	static Reply HiddenGift(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		if (a == null)
 			return Json(new { result = "1", msg = "验证失败, 请重新登录", arr8 = string.Empty, arr10 = string.Empty });
-		Account f = Store.ByUid(r.Int("arr9"));
+		UserAccount f = Store.ByUid(r.Int("arr9"));
 		Dictionary<string, string> item = ConfigItems("game/shop", "ShopItem").Find(d => d["Itemid"] == r["arr8"]);
 		if (f == null || item == null)
 			return Json(new { result = "2", msg = f == null ? "没有这个玩家" : "没有该商品", arr8 = string.Empty, arr10 = string.Empty });
@@ -445,7 +445,7 @@ public static partial class WebServer
 	// 充值配置: bl 是 1 钻石换多少金币 (与游戏服 2_77 相同); 充值本身永远未支付
 	static Reply PayConfig(Req r)
 	{
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		string ckey = Md5(r["uid"] + r["gameid"] + r["vgameid"] + r["sp"] + r["mach"] + r["type"] + r["imei"]);
 		if (a == null || ckey != r["ckey"])
 			return Xml("<root><list/></root>");
@@ -454,7 +454,7 @@ public static partial class WebServer
 
 	// ---------- 排行榜: 0 金币, 1 VIP积分, 2 等级 (对局数换算, 值是等级下标), 3 魅力; ?page=&size= 分页 ----------
 
-	static long RankValue(Account a, int type)
+	static long RankValue(UserAccount a, int type)
 	{
 		switch (type)
 		{
@@ -469,7 +469,7 @@ public static partial class WebServer
 	{
 		int type = r.Query["type"] != null ? r.Int("type") : idx;
 		int page = Math.Max(1, r.Int("page")), size = r.Int("size") > 0 ? r.Int("size") : 100;
-		List<Account> sorted = Store.Accounts.OrderByDescending(a => RankValue(a, type)).ThenByDescending(a => a.GameWin + a.GameLose).ThenBy(a => a.Uid).ToList();
+		List<UserAccount> sorted = Store.Accounts.OrderByDescending(a => RankValue(a, type)).ThenByDescending(a => a.GameWin + a.GameLose).ThenBy(a => a.Uid).ToList();
 		StringBuilder sb = new StringBuilder("<root><info>");
 		for (int i = (page - 1) * size; i < Math.Min(sorted.Count, page * size); i++)
 			sb.Append("<userInfo><userId>" + sorted[i].Uid + "</userId><userNick>" + X(sorted[i].Nick) + "</userNick><userData>" + RankValue(sorted[i], type) + "</userData><userRank>" + (i + 1) + "</userRank></userInfo>");
@@ -483,7 +483,7 @@ public static partial class WebServer
 
 	static Reply Caishen(Req r)
 	{
-		Account a = Auth(r);
+		UserAccount a = Auth(r);
 		if (a == null)
 			return Json(new { ret = 3, value = 0, type = "0", result = "3", msg = "验证失败, 请重新登录" });
 		string[] cost = GameConfigValue("LbsCaiShenCost", "500_0").Split('_');
@@ -527,7 +527,7 @@ public static partial class WebServer
 	// 回复 //user@state: 9 成功 (dhk = 剩余奖券), 6 奖券不足, 5 缺联系方式, 1 请求错误
 	static Reply AwardExchange(Req r)
 	{
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		object[] p = awards.FirstOrDefault(x => x[0].ToString() == r["pid"]);
 		Func<int, Reply> ret = s => Xml("<root><user state=\"" + s + "\" dhk=\"" + (a == null ? 0 : a.Coins[5]) + "\"/></root>");
 		if (a == null || p == null || r["ckey"] != Md5(r["uid"] + r["pid"] + r["qq"] + r["telmoney"] + r["bianma"] + r["tel"] + r["time"]))
@@ -550,7 +550,7 @@ public static partial class WebServer
 
 	static Reply AwardContact(Req r)
 	{
-		Account a = Store.ByUid(r.Int("uid"));
+		UserAccount a = Store.ByUid(r.Int("uid"));
 		if (a == null || r["ckey"] != Md5(r["uid"] + r["time"]) || U(a).Contact.Count == 0)
 			return Xml("<root><userAddr state=\"0\"/></root>");
 		Dictionary<string, string> c = U(a).Contact;

@@ -24,11 +24,10 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
-
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -63,7 +62,6 @@ namespace UnityEngine
 			return false;
 		}
 		static int BigEndian(byte[] d, int o) { return d[o] << 24 | d[o + 1] << 16 | d[o + 2] << 8 | d[o + 3]; }
-
 
 		public byte[] EncodeToPNG()
 		{

@@ -8,11 +8,15 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
 	public static class Engine
 	{
+		// as Unity's player: an exception left unhandled on another thread (socket callbacks) is logged, the program goes on
+		static Engine() { ExceptionHandling.SetUnhandledExceptionHandler(e => { Fail(e); return true; }); }
+
 		// settings
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
 		public static Dictionary<string, string> AndroidSettings = AndroidJavaObject.DefaultSettings();
@@ -130,7 +134,7 @@ namespace UnityEngine
 		internal static void Fail(Exception e)
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			Errors.Add(e);
+			lock (Errors) Errors.Add(e);
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 		internal static void Guard(Action a) { try { a(); } catch (Exception e) { Fail(e); } }

@@ -88,14 +88,17 @@ namespace UnityEngine
 		static GameObject Prefab(string name, Type script, JsonElement? file)
 		{
 			GameObject go = new GameObject(name, false) { placeholder = true };
+			JsonElement objects = default(JsonElement);
+			bool hasObjects = file.HasValue && file.Value.TryGetProperty("objects", out objects);
+			// the file's children first: an array field then covers every child field0, field1, ... that the file names
+			if (hasObjects) foreach (JsonProperty obj in objects.EnumerateObject()) if (obj.Name != "") go.transform.Find(obj.Name);
 			if (script != null && typeof(Component).IsAssignableFrom(script))
 			{
 				Component c = go.AddComponent(script);
 				if (Inherits(script, "UIFrmBase")) go.AddComponent(Engine.FindType("UIPanel"));
 				Fill(c, 0);
 			}
-			JsonElement objects;
-			if (file.HasValue && file.Value.TryGetProperty("objects", out objects))
+			if (hasObjects)
 				foreach (JsonProperty obj in objects.EnumerateObject())
 				{
 					GameObject g = obj.Name == "" ? go : go.transform.Find(obj.Name).gameObject;   // "" is the root
@@ -104,6 +107,7 @@ namespace UnityEngine
 						Type t = Engine.FindType(comp.Name);
 						if (t == null) throw new TypeLoadException("prefab " + name + ": no component type " + comp.Name);
 						Component c = g.GetComponent(t) ?? g.AddComponent(t);
+						Fill(c, 1);
 						foreach (JsonProperty m in comp.Value.EnumerateObject()) Set(c, m.Name, m.Value);
 					}
 				}
@@ -122,20 +126,53 @@ namespace UnityEngine
 			if (depth > 3 || c.GetType().Assembly == typeof(Engine).Assembly) return;
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-					Type ft = f.FieldType, et = ft.IsArray ? ft.GetElementType() : ft;
-					if (!(typeof(Component).IsAssignableFrom(et) || et == typeof(GameObject)) || ft.IsArray && ft.GetArrayRank() != 1) continue;
-					object v = f.GetValue(c);
-					if (!ft.IsArray) { if (v == null) f.SetValue(c, Child(c.gameObject, f.Name, et, depth)); continue; }
-					// an array gets ArrayPlaceholderCount children named field0, field1, ... (an initialised array keeps its length)
-					Array a = (Array)v ?? Array.CreateInstance(et, ArrayPlaceholderCount);
-					for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Child(c.gameObject, f.Name + i, et, depth), i);
-					f.SetValue(c, a);
-				}
+					if (f.IsPublic || f.IsDefined(typeof(SerializeField))) FillField(c, c.gameObject, f, depth);
+		}
+		static void FillField(object c, GameObject holder, FieldInfo f, int depth)
+		{
+			if (f.IsDefined(typeof(NonSerializedAttribute))) return;
+			Type ft = f.FieldType, et = ft.IsArray ? ft.GetElementType() : ft;
+			if (ft.IsArray && ft.GetArrayRank() != 1) return;
+			// a [Serializable] plain class (UIPiaoFen.BtnList): its GameObject/Component fields are children of field (field0, ... in an array)
+			bool plain = et.IsClass && et.IsSerializable && !typeof(Object).IsAssignableFrom(et) && et.Assembly != typeof(object).Assembly &&
+				et.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(Component).IsAssignableFrom(x.FieldType) || x.FieldType == typeof(GameObject));
+			if (!(plain || typeof(Component).IsAssignableFrom(et) || et == typeof(GameObject))) return;
+			object v = f.GetValue(c);
+			if (!ft.IsArray)
+			{
+				if (plain) { object e = v ?? Activator.CreateInstance(et, true); FillPlain(e, holder.transform.Find(f.Name).gameObject, depth); f.SetValue(c, e); }
+				else if (v == null) f.SetValue(c, Child(holder, f.Name, et, depth));
+				return;
+			}
+			// an array gets ArrayPlaceholderCount children named field0, field1, ..., or as many as the prefab file names (an initialised array keeps its length)
+			Array a = (Array)v;
+			if (a == null)
+			{
+				int n = ArrayPlaceholderCount;
+				while (holder.transform.children.Exists(x => x.name == f.Name + n)) n++;
+				a = Array.CreateInstance(et, n);
+			}
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (plain) { object e = a.GetValue(i) ?? Activator.CreateInstance(et, true); FillPlain(e, holder.transform.Find(f.Name + i).gameObject, depth); a.SetValue(e, i); }
+				else if (a.GetValue(i) == null) a.SetValue(Child(holder, f.Name + i, et, depth), i);
+			}
+			f.SetValue(c, a);
+		}
+		static void FillPlain(object e, GameObject holder, int depth)
+		{
+			foreach (FieldInfo f in e.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (f.IsPublic || f.IsDefined(typeof(SerializeField))) FillField(e, holder, f, depth + 1);
 		}
 		static object Child(GameObject parent, string name, Type type, int depth)
 		{
+			// a field of a project type that an ancestor carries points back to it (PaiHangItem.mypaihang)
+			if (!Engine.IsStandInType(type) && type != typeof(GameObject))
+				for (Transform a = parent.transform; a != null; a = a.parent)
+				{
+					Component up = a.gameObject.GetComponent(type);
+					if (up != null) return up;
+				}
 			GameObject g = parent.transform.Find(name).gameObject;
 			if (type == typeof(GameObject)) return g;
 			Type concrete = Engine.Concrete(type);

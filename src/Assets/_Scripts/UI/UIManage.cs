@@ -23,6 +23,7 @@ public class UIManage : MonoBehaviour
     {
         Self = this;
         DontDestroyOnLoad(gameObject);
+        MessageLogic.event_Login += OnLogin;
         MessageLogic.event_LoginGame += OnLoginGame;
         MessageLogic.event_Desk += OnDesk;
         MessageLogic.event_DecodeMsg_2_99 += EnterGame;
@@ -31,6 +32,7 @@ public class UIManage : MonoBehaviour
 
     void OnDestroy()
     {
+        MessageLogic.event_Login -= OnLogin;
         MessageLogic.event_LoginGame -= OnLoginGame;
         MessageLogic.event_Desk -= OnDesk;
         MessageLogic.event_DecodeMsg_2_99 -= EnterGame;
@@ -83,10 +85,17 @@ public class UIManage : MonoBehaviour
     #endregion
 
     #region 大厅
-    //登录游戏服成功 → 显示大厅, 请求登录奖励
+    //登录服拒绝(密码错误等): 显示服务器的说明
+    private void OnLogin(int ret, Player p, string desc)
+    {
+        if (ret != 1 && ret != 2 && !string.IsNullOrEmpty(desc))
+            GetFrm<UIFrmTips>().Show(desc, 3f);
+    }
+
+    //登录游戏服成功 → 显示大厅, 请求登录奖励 (在牌桌里断线重登时留在牌桌)
     private void OnLoginGame(int ret, Player p)
     {
-        if (ret != 1) return;
+        if (ret != 1 || CurrScene == 1) return;
         HideFrms();
         ShowRoom();
         AskPrize(3, null);
@@ -261,6 +270,11 @@ public class UIManage : MonoBehaviour
     /// </summary>
     public void LeaveGame()
     {
+        if (MessageLogic.IsInGameing)
+        {
+            GetFrm<UIFrmGirlTips>().Show(2, ConstString.Constring.strNoLeave, 1);
+            return;
+        }
         if (Room.currRoomInfo.roomIndex != -1)
             MessageLogic.SendMsg_2_11(2, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
         if (CurrScene == 1)

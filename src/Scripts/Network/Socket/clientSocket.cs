@@ -307,13 +307,13 @@ public class clientSocket : TcpClient
 	private void read_callback(IAsyncResult ar)
 	{
 		StateObject state = (StateObject)ar.AsyncState; //获得该线程返回的StateObj
-		NetworkStream stream = GetStream();
+		NetworkStream stream = NetStream;
 		if (state.workSocket == null || !state.workSocket.Connected) {
 			try {
 				stream.EndRead (ar);
 				return;
 			} catch (Exception) {
-				throw;
+				return;
 			}
 			
 		}
@@ -333,9 +333,9 @@ public class clientSocket : TcpClient
 				DisConnect();
 			}
 		}
-		catch(SocketException e)
+		catch(Exception e)
 		{
-			onSocketError(this,e.Message+ "  SocketErrorCode="+e.SocketErrorCode+"   NativeErrorCode"+ e.NativeErrorCode+"  ErrorCode"+e.ErrorCode);
+			onSocketError(this,e.Message);
 		}
 
 	}

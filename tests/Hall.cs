@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// 测试的起点: 启动代用服务器, 像Unity播放器那样放入启动对象, 推进帧, 像用户那样点按钮和输入
+public abstract class Hall : IDisposable
+{
+	const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	protected Hall() : this(RuntimePlatform.LinuxPlayer) { }
+
+	protected Hall(RuntimePlatform platform)
+	{
+		Engine.Reset();
+		Engine.Platform = platform;
+		Engine.DataPath = Path.Combine(Path.GetTempPath(), "hall-test-" + Guid.NewGuid().ToString("N"));
+		StandInServers.Start();
+		new GameObject("Start").AddComponent<GameStart>();
+	}
+
+	public virtual void Dispose()
+	{
+		if (MessageLogic.instance != null) MessageLogic.instance.OnClearGameInfo();
+		Engine.Reset();
+		StandInServers.Stop();
+		Engine.Platform = RuntimePlatform.LinuxPlayer;
+	}
+
+	protected static void Until(Func<bool> cond, float seconds = 15)
+	{
+		Assert.True(Engine.RunUntil(cond, seconds), "timed out; errors: " + string.Join(" | ", Engine.Errors.Select(e => e.Message)));
+	}
+
+	protected static T Form<T>() where T : Component { return Engine.FindAll<T>().FirstOrDefault(); }
+
+	protected static bool Shown<T>() where T : UIFrmBase
+	{
+		T f = Form<T>();
+		return f != null && f.gameObject.activeInHierarchy;
+	}
+
+	// 按钮的响应, 如预制体上的按钮那样
+	protected static void Click(Component form, string handler, params object[] args)
+	{
+		object r = form.GetType().GetMethod(handler, Members).Invoke(form, args);
+		if (r is System.Collections.IEnumerator) ((MonoBehaviour)form).StartCoroutine((System.Collections.IEnumerator)r);
+	}
+
+	protected static T Field<T>(object obj, string name)
+	{
+		for (Type t = obj.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(obj);
+		}
+		throw new MissingFieldException(obj.GetType().Name, name);
+	}
+
+	protected static void Type(Component form, string input, string text) { Field<UIInput>(form, input).value = text; }
+
+	// 所有可见的文字, 如屏幕上所见
+	protected static string Screen()
+	{
+		return string.Join("\n", Engine.FindAll<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text));
+	}
+
+	protected static void WaitLoginChoice() { Until(() => Shown<UIFrmLoginSel>()); }
+
+	protected static void LoginAccount(string user, string pwd)
+	{
+		WaitLoginChoice();
+		Click(Form<UIFrmLoginSel>(), "btnAccount_click");
+		Until(() => Shown<UIFrmLoginAccount>());
+		UIFrmLoginAccount frm = Form<UIFrmLoginAccount>();
+		Type(frm, "txtName", user);
+		Type(frm, "txtPwd", pwd);
+		Click(frm, "sm_OK_click");
+	}
+
+	protected static void Login(string user = "test1", string pwd = "123456")
+	{
+		LoginAccount(user, pwd);
+		Until(() => MessageLogic.m_LoginState == 3 && Shown<UIFrmRoom>());
+	}
+}

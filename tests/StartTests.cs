@@ -1,0 +1,38 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// A1 启动与配置检查, A2 账号登录
+public class StartTests : Hall
+{
+	[Fact]
+	public void StartDownloadsChangedConfigAndShowsLoginChoice()
+	{
+		WebServer.BumpConfig("game/gametip", "<?xml version=\"1.0\" encoding=\"utf-8\"?><root ver=\"2\"><gameTips><Tip><tip>新的提示</tip></Tip></gameTips></root>");
+		WaitLoginChoice();
+		Assert.True(Shown<UIFrmBG>());
+		Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "game/gametip")));
+		Assert.Contains("新的提示", ConfigManage.GetConfigInfo("game/gametip"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AccountLoginShowsLobbyAndSavesAccount()
+	{
+		Login();
+		Assert.Equal("玩家1", Desk.Players[0].Nick);
+		Assert.Equal(10001, Desk.Players[0].Uid);
+		Assert.Equal(50000, Desk.Players[0].GetCoin(0));
+		Assert.Equal("test1", MessageLogic.AccountList.AccountList[0].userid);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void WrongPasswordShowsServerMessage()
+	{
+		LoginAccount("test1", "654321");
+		Until(() => MessageLogic.m_LoginState == 100 || Screen().Contains("密码错误"));
+		Until(() => Screen().Contains("密码错误"));
+		Assert.NotEqual(3, MessageLogic.m_LoginState);
+	}
+}
