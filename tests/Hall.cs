@@ -18,6 +18,7 @@ public abstract class Hall : IDisposable
 		Engine.Reset();
 		Engine.Platform = platform;
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "hall-test-" + Guid.NewGuid().ToString("N"));
+		ConfigManage.ClearConfigInfo();
 		StandInServers.Start();
 		new GameObject("Start").AddComponent<GameStart>();
 	}
@@ -26,13 +27,28 @@ public abstract class Hall : IDisposable
 	{
 		if (MessageLogic.instance != null) MessageLogic.instance.OnClearGameInfo();
 		Engine.Reset();
+		DropDestroyedHandlers();
 		StandInServers.Stop();
 		Engine.Platform = RuntimePlatform.LinuxPlayer;
 	}
 
+	// 一个进程里只有一次启动: 下一个测试之前, 去掉静态事件里已销毁对象的响应 (如 MessageLogic 在 Start 里的订阅)
+	protected static void DropDestroyedHandlers()
+	{
+		foreach (System.Type t in typeof(MessageLogic).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Delegate d = typeof(Delegate).IsAssignableFrom(f.FieldType) && !t.ContainsGenericParameters ? (Delegate)f.GetValue(null) : null;
+				if (d == null) continue;
+				foreach (Delegate h in d.GetInvocationList())
+					if (h.Target is Object && (Object)h.Target == null) d = Delegate.Remove(d, h);
+				f.SetValue(null, d);
+			}
+	}
+
 	protected static void Until(Func<bool> cond, float seconds = 15)
 	{
-		Assert.True(Engine.RunUntil(cond, seconds), "timed out; errors: " + string.Join(" | ", Engine.Errors.Select(e => e.Message)));
+		Assert.True(Engine.RunUntil(cond, seconds), "timed out; login state " + MessageLogic.m_LoginState + "; errors: " + string.Join(" | ", Engine.Errors.Select(e => e.Message)));
 	}
 
 	protected static T Form<T>() where T : Component { return Engine.FindAll<T>().FirstOrDefault(); }

@@ -28,6 +28,27 @@ public class StartTests : Hall
 	}
 
 	[Fact]
+	public void SavedAccountIsOfferedAtNextStart()
+	{
+		Login();
+		MessageLogic.instance.OnClearGameInfo();
+		Engine.Reset();
+		DropDestroyedHandlers();
+		MessageLogic.AccountList = new AccountListInfo();
+		new GameObject("Start").AddComponent<GameStart>();
+		WaitLoginChoice();
+		Click(Form<UIFrmLoginSel>(), "btnAccount_click");
+		UIFrmLoginAccount frm = Form<UIFrmLoginAccount>();
+		Click(frm, "sm_More_click");
+		Assert.Equal("test1", Field<UILabel[]>(frm, "uiUnameArr")[0].text);
+		Type(frm, "txtName", "");
+		Click(frm, "sm_Item0_click");
+		Assert.Equal("test1", Field<UIInput>(frm, "txtName").value);
+		Click(frm, "sm_OK_click");
+		Until(() => MessageLogic.m_LoginState == 3);
+	}
+
+	[Fact]
 	public void WrongPasswordShowsServerMessage()
 	{
 		LoginAccount("test1", "654321");
