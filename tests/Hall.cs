@@ -19,6 +19,7 @@ public abstract class Hall : IDisposable
 		Engine.Platform = platform;
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "hall-test-" + Guid.NewGuid().ToString("N"));
 		ConfigManage.ClearConfigInfo();
+		MessageLogic.IsInGameing = MessageLogic.IsInSuanFen = false;
 		StandInServers.Start();
 		new GameObject("Start").AddComponent<GameStart>();
 	}

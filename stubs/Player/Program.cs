@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (the host's part, not a Unity API): puts the start object into a new scene, runs the
 // frame loop at Application.targetFrameRate in real time, and reads typed commands in place of touches:
-//   click <Form> <handler> | tap <path> | type <Form> <field> <text> | wait <seconds> | screen | quit
+//   click <Form> <handler> | tap <path> | type <Form> <field> <text> | key <KeyCode> | wait <seconds> | screen | quit
 // Options: --platform <RuntimePlatform name>, --data <persistentDataPath folder>.
 using System;
 using System.Collections;
@@ -74,6 +74,9 @@ static class Program
 					if (e != null) ((MonoBehaviour)form).StartCoroutine(e);
 					break;
 				}
+			case "key":
+				Input.Pressed = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);
+				break;
 			case "tap":
 				{
 					GameObject go = GameObject.Find(w[1]);
@@ -111,10 +114,13 @@ static class Program
 		throw new MissingMethodException(type.Name, name);
 	}
 
+	// <Type> or <Type>#n: the n-th visible one (items of a list, as a touch picks one)
 	static Component Form(string typeName)
 	{
-		Component[] all = Engine.FindAll<Component>().Where(c => c.GetType().Name == typeName).ToArray();
-		Component c0 = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+		string[] w = typeName.Split('#');
+		Component[] all = Engine.FindAll<Component>().Where(c => c.GetType().Name == w[0]).ToArray();
+		Component c0 = w.Length > 1 ? all.Where(c => c.gameObject.activeInHierarchy).ElementAtOrDefault(int.Parse(w[1])) :
+			all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
 		if (c0 == null) throw new ArgumentException("no live " + typeName);
 		return c0;
 	}

@@ -213,6 +213,24 @@ public static partial class GameServer
                     c.Send(r);
                 }
                 break;
+            case 2025:
+                {
+                    // go to a match's room: ret 1 enter and sign up, 2 enter (signed up already), 0 no such match
+                    byte opt = m.ReadByte();
+                    int roomIndex = m.ReadInt32();
+                    ServerMatch x = FindMatch(m.ReadByte(), m.ReadInt32());
+                    r = Msg(2, 25);
+                    r.WriteDate(opt);
+                    r.WriteDate((byte)(x == null ? 0 : x.Applied.Contains(a.Uid) ? 2 : 1));
+                    r.WriteDate(x == null ? roomIndex : x.RoomIndex);
+                    r.WriteDate(x == null ? (byte)0 : x.Type);
+                    r.WriteDate(x == null ? 0 : x.BsIndex);
+                    r.WriteDate(x == null ? 0 : x.MatchId);
+                    r.WriteDate(0);
+                    Text(r, x == null ? "比赛不存在" : string.Empty);
+                    c.Send(r);
+                }
+                break;
             case 2030:
                 {
                     // ret 0 given, 1 not poor enough, 2 used up today

@@ -194,7 +194,7 @@ public static partial class GameServer
             d = NewDesk(room, np, room.DiJin * Math.Max(1, (int)dijin), a.Uid);
         }
         else if (opt != 3)
-            d = NewDesk(room, 0, room.DiJin, a.Uid);
+            d = NewDesk(room, 0, room.DiJin, 0);   // a matched desk has no owner (uiMainOper: the next-hand countdown)
         if (seat == null)
             seat = d.Seats[0];
         seat.Acc = a;
@@ -626,7 +626,7 @@ public static partial class GameServer
 
     // gang points: 明杠 the discarder pays 2 stakes; 暗杠 each other seat 2; 补杠 each other seat 1 (none if the
     // peng was made while holding the 4th tile). pai2 of the 4_21 = gangbei: high nibble payer site
-    // (5 = both others), low nibble power of 2; 0xFF no points.
+    // (5 = both others), low nibble 0 (uiUserinfo.ShowGangfen shows 2 stakes for 明/暗杠, 1 for 补杠, times 2^nibble); 0xFF no points.
     static void AddGang(ServerDesk d, ServerSeat s, byte t, PaiOper kind, ServerSeat from)
     {
         s.Gangs.Add(t);
@@ -642,7 +642,7 @@ public static partial class GameServer
         }
         foreach (ServerSeat x in d.Seats)
             x.GangFen += d.LastGangFen[x.Site];
-        Oper(d, s, kind, t, fen ? (byte)(((from == null ? 5 : from.Site) << 4) | bei) : (byte)0xFF);
+        Oper(d, s, kind, t, fen ? (byte)(((from == null ? 5 : from.Site) << 4)) : (byte)0xFF);
     }
 
     static void Table(Conn c, MessageData m)
@@ -779,6 +779,16 @@ public static partial class GameServer
         return fan;
     }
 
+    // 4_48 is read with the banner's own table (GameHuRet), not 4_50's: 碰碰胡 0x04, 七对 0x80, 赢 0x8000 (shown as
+    // 屁胡 or 清一色: only for such hands); hutype1 清一色 0x01, 龙七对 0x200000, 双龙 0x100000, one way of winning:
+    // 杠开 0x10000000, 杠上炮 0x2000, 抢杠 0x4000000, else 自摸/点炮. The banner has no name for 卡五星, 四归一, 三元, 手抓一.
+    static void BannerBits(long h0, long h1, out long b0, out long b1)
+    {
+        b0 = (h0 & 0x04) | ((h0 & 0xE02) != 0 ? 0x80 : 0) | ((h0 & 0xFFE) == 0 && (h1 & 0xF00000) == 0 ? 0x8000 : 0);
+        b1 = (h1 & 0x01) | ((h0 & 0x200) != 0 ? 0x200000 : 0) | ((h0 & 0x400) != 0 ? 0x100000 : 0)
+            | ((h1 & 0x10000000) != 0 ? 0x10000000 : (h1 & 0x80000) != 0 ? 0x2000 : (h1 & 0x4000000) != 0 ? 0x4000000 : h1 & 0x60000000);
+    }
+
     // winners empty: 荒庄. from null: 自摸 (both others pay), else the discarder pays each winner.
     static void Settle(ServerDesk d, List<ServerSeat> winners, ServerSeat from)
     {
@@ -831,8 +841,10 @@ public static partial class GameServer
             b.WriteDate((byte)w.Piao);
             b.WriteDate((byte)1);
             b.WriteDate((byte)1);
-            b.WriteDate(h0[w.Site]);
-            b.WriteDate(h1[w.Site]);
+            long b0, b1;
+            BannerBits(h0[w.Site], h1[w.Site], out b0, out b1);
+            b.WriteDate(b0);
+            b.WriteDate(b1);
             b.WriteDate(0L);
             b.WriteDate(fans[w.Site]);
             List<ServerSeat> losers = d.Seats.Where(x => x != w && !winners.Contains(x) && (from == null || x == from)).ToList();

@@ -13,7 +13,7 @@ public class UserAccount
     public int Uid;
     public int Sp;
     public int TouX;               // head number
-    public int Sex;                // 0 male, 1 female
+    public int Sex = 1;            // 1 male, 2 female (the client's Player.Usex)
     public long[] Coins = new long[8];   // 0 silver coins, 1 diamonds, 3 charm (魅力), 5 tickets, 6 VIP coin, 7 ladou
     public string Autograph = string.Empty;
     public int VipLevel;

@@ -468,8 +468,8 @@ public static partial class WebServer
 		string nick;
 		do nick = "游客" + rnd.Next(1000, 9999); while (ByNick(nick) != null);
 		string pwd = rnd.Next(100000, 999999).ToString();
-		int sex = rnd.Next(2);
-		return Json(new { uid = uid, pwd = pwd, nick = nick, sp = r["sp"] == string.Empty ? "0" : r["sp"], sex = sex.ToString(), head = (sex * 4 + rnd.Next(1, 5)).ToString() });
+		int sex = rnd.Next(1, 3);     // 1 男 2 女
+		return Json(new { uid = uid, pwd = pwd, nick = nick, sp = r["sp"] == string.Empty ? "0" : r["sp"], sex = sex.ToString(), head = ((sex - 1) * 4 + rnd.Next(1, 5)).ToString() });
 	}
 
 	// 注册: skey = PwdMd5(uname+sp+pwdmd5+sex+head); 账号已存在 → ret 1 和提示
@@ -612,7 +612,7 @@ public static partial class WebServer
 
 	static Reply RandomNick(Req r)
 	{
-		string[] tail = nickTail[r.Int("arr7") == 1 ? 1 : 0];
+		string[] tail = nickTail[r.Int("arr7") == 2 ? 1 : 0];
 		List<string> all = new List<string>();
 		foreach (string h in nickHead)
 			foreach (string t in tail)

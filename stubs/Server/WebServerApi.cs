@@ -1,5 +1,5 @@
 // Stand-in for the game's signed API service (part of WebServer): POST {URL_API}/{com}/{task} as ApiWWW sends it,
-// answered {status,msg,data}: Login, GameVer, Ad, BaoXiang (treasure boxes), MarketPraise, TicketExchange.
+// answered {status,msg,data}: Login, GameVer, Ad, BaoXiang (treasure boxes), MarketPraise, TicketExchange, Share.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +46,7 @@ public static partial class WebServer
 			case "TicketExchange/exchange": return TicketExchange(a, r.Int("req_type"), r.Int("req_id"));
 			case "TicketExchange/getContact": return Api(new { contact = Contact(a) });
 			case "TicketExchange/setContact": return SetContact(a, r);
+			case "Share/getBonus": return ShareBonus(a);
 		}
 		return Api(null, 1, "未知接口 " + rest);
 	}
@@ -87,7 +88,19 @@ public static partial class WebServer
 		return Api(AdData(a, type, adBonus[type].ToDictionary(p => p[0].ToString(), p => p[1])));
 	}
 
-	// ---------- 宝箱: 每个房间一个, 进度是进房后累积的赢金 (账号 WinNum 的增量), 三档 ----------
+	// ---------- 每日分享: 每天第一次分享成功得奖励, 与广告奖励同样格式 ----------
+
+	static Reply ShareBonus(UserAccount a)
+	{
+		WebUser u = U(a);
+		if (u.Share)
+			return Api(null, 1, "今日已领取分享奖励");
+		u.Share = true;
+		Give(a, 10000, 3000);
+		return Api(new { bonus = new Dictionary<string, int> { { "10000", 3000 } } });
+	}
+
+	// ---------- 宝箱: 每个房间一个, 进度是当天累积的赢金 (账号 WinNum 的增量), 每天三档 ----------
 
 	static List<ServerRoom> Rooms() { return GameServer.Rooms ?? new List<ServerRoom>(); }
 
@@ -113,8 +126,6 @@ public static partial class WebServer
 
 	static object Jd(UserAccount a, ServerRoom m, WebUser u)
 	{
-		if (u.BoxBase < 0)
-			u.BoxBase = a.WinNum;
 		return new { uid = a.Uid, boxid = m.Index, val = (int)Math.Min(int.MaxValue, a.WinNum - u.BoxBase), num1 = u.BoxStep, num2 = jdTimes.Length, time = Now(), vtime = 0, id = m.Index };
 	}
 

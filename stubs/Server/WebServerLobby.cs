@@ -14,12 +14,12 @@ public static partial class WebServer
 	{
 		public int Day;
 		public int Caishen;                                              // 今日拜财神次数
-		public bool LoginPrize, LoginOffer, VipPrize;                   // 今日已领登录奖励 / 已推礼包 / 已领 VIP 奖励
+		public bool LoginPrize, LoginOffer, VipPrize, Share;            // 今日已领登录奖励 / 已推礼包 / 已领 VIP 奖励 / 已领分享奖励
 		public Dictionary<int, int> Ads = new Dictionary<int, int>();   // 广告类型 → 今日次数
-		public long BoxBase = -1;                                       // 宝箱进度起点 (账号的 WinNum)
-		public int BoxStep = 1;                                         // 当前进度档 id (0 = 已到最大)
+		public long BoxBase;                                            // 宝箱进度起点: 当天开始时账号的 WinNum
+		public int BoxStep;                                             // 当前进度档 id (0 = 今天已到最大)
 		public List<int[]> BoxPrizes;                                   // 宝箱奖品 {id, item, val}
-		public int PraiseStep = 1;
+		public int PraiseStep = 2;                                      // 好评: 2 兑换成功后请求 (客户端只在这一步调用 CheckStep), -1 已好评, 0 不再请求
 		public Dictionary<string, string> Contact = new Dictionary<string, string>();   // 兑奖联系方式
 		public Dictionary<int, int> Tickets = new Dictionary<int, int>();               // 兑换项 → 已兑次数
 	}
@@ -41,8 +41,10 @@ public static partial class WebServer
 		{
 			u.Day = DateTime.Now.DayOfYear;
 			u.Caishen = 0;
-			u.LoginPrize = u.LoginOffer = u.VipPrize = false;
+			u.LoginPrize = u.LoginOffer = u.VipPrize = u.Share = false;
 			u.Ads.Clear();
+			u.BoxBase = a.WinNum;
+			u.BoxStep = 1;
 		}
 		return u;
 	}
@@ -452,7 +454,7 @@ public static partial class WebServer
 		return Xml("<root><list><label val=\"1" + CoinName[1] + "=1000" + CoinName[0] + "\" val2=\"充值暂未开放\" bl=\"1000\"/></list></root>");
 	}
 
-	// ---------- 排行榜: 0 金币, 1 VIP积分, 2 等级 (对局数换算, 值是等级下标), 3 魅力; ?page=&size= 分页 ----------
+	// ---------- 排行榜: 0 金币, 1 VIP积分, 2 等级 (GameSDK.GetVIPLevel, 客户端每 5 级一个称号), 3 魅力; ?page=&size= 分页 ----------
 
 	static long RankValue(UserAccount a, int type)
 	{
@@ -460,7 +462,7 @@ public static partial class WebServer
 		{
 			case 0: return a.Coins[0];
 			case 1: return a.Coins[6];
-			case 2: return Math.Min(5, (a.GameWin + a.GameLose) / 20);
+			case 2: return GameSDK.GetVIPLevel(a.Coins[6]);
 			default: return a.Coins[3];
 		}
 	}

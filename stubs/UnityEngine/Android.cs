@@ -57,6 +57,7 @@ namespace UnityEngine
 				case "loginWx": Reply("LoginWxCallback", "code" + ++codes); return null;
 				case "loginQq": case "thirdLogin": Reply("ThirdLoginCallback", "code" + ++codes); return null;
 				case "playAd": Reply("PlayAdCallback", (string)args[0]); return null;
+				case "showPraise": Reply("ThirdMarketPraiseT2G", "1"); return null;   // 用户去市场评了分
 				case "share": Reply("ShareCallback", Engine.AndroidSettings["ShareCallback"]); return null;
 				default:   // GetGameString, GetUserid, GetPwd, GetGameVerInfo; the rest (initGame, setPayXml, thirdPayG2T: unpaid, ...) answer nothing
 					return Engine.AndroidSettings.TryGetValue(method, out s) ? s : null;

@@ -107,6 +107,7 @@ namespace UnityEngine
 				if (mb.enabledNow && mb.started && !mb.destroyed) Message(mb, "LateUpdate", null);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+			Input.Pressed = KeyCode.None;
 		}
 
 		// game time only: as fast as the machine runs

@@ -113,7 +113,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		// the key a host pressed in this frame (the Player's `key` command: the device's back key)
+		public static KeyCode Pressed;
+		public static bool GetKeyDown(KeyCode key) { return key == Pressed && key != KeyCode.None; }
 	}
 
 	public static class SystemInfo

@@ -28,6 +28,7 @@ public class UIManage : MonoBehaviour
         MessageLogic.event_Desk += OnDesk;
         MessageLogic.event_DecodeMsg_2_99 += EnterGame;
         MessageLogic.event_KeyCode += OnKeyCode;
+        MessageLogic.event_DecodeMsg_2_11 += OnRoom;
     }
 
     void OnDestroy()
@@ -37,6 +38,7 @@ public class UIManage : MonoBehaviour
         MessageLogic.event_Desk -= OnDesk;
         MessageLogic.event_DecodeMsg_2_99 -= EnterGame;
         MessageLogic.event_KeyCode -= OnKeyCode;
+        MessageLogic.event_DecodeMsg_2_11 -= OnRoom;
     }
 
     #region 窗体
@@ -95,10 +97,18 @@ public class UIManage : MonoBehaviour
     //登录游戏服成功 → 显示大厅, 请求登录奖励 (在牌桌里断线重登时留在牌桌)
     private void OnLoginGame(int ret, Player p)
     {
-        if (ret != 1 || CurrScene == 1) return;
+        if (ret != 1)
+        {
+            MessageLogic.ReLogin();     //游戏服拒绝: 回到登录选择
+            GetFrm<UIFrmTips>().Show("登录游戏服务器失败", 3f);
+            return;
+        }
+        if (CurrScene == 1) return;
         HideFrms();
         ShowRoom();
         AskPrize(3, null);
+        Plugins.OnLogin();              //广告配置
+        BaoXiangManager.Self.Init();    //宝箱配置; 进房(2_11)时显示宝箱进度
     }
 
     public void ShowRoom()
@@ -150,6 +160,7 @@ public class UIManage : MonoBehaviour
     public void ShowEditSignTxt() { GetFrm<UIFrmEditSignTxt>().Show(); }
     public void ShowEditUser() { GetFrm<UIFrmEditUser>().Show(); }
     public void ShowMyBag() { GetFrm<UIFrmBagItem>().Show(); }
+    public void ShowPlayerInfo() { GetFrm<UIFrmPlayerinfo>().Show(Desk.Players[0]); }   //大厅里自己的头像按钮(在预制体上)
     public void ShowSendLaba() { GetFrm<UIfrmSendLaba>().Show(); }
     public void ShowChongzhi() { GetFrm<UIFrmShop>().Show(); }
     public void ShowLoginAds() { GetFrm<UIFrmAds>().Show(); }
@@ -190,7 +201,9 @@ public class UIManage : MonoBehaviour
         if (prizetype != 1) return;
         if (result == 0)
         {
+            Vip vip = Desk.Players[0].VipInfo;
             MessageLogic.SendMsg_3_5(1);        //刷新自己的金币
+            GetFrm<UIFrmVipPrizeResult>().ShowResult(vip.Prize, vip.VipLevel);
             GetFrm<UIFrmVipPrize>().ShowResult();
         }
         else
@@ -254,6 +267,12 @@ public class UIManage : MonoBehaviour
     private void OnDesk(int type, string desc)
     {
         if (type == 1) EnterGame();
+    }
+
+    //在牌桌上离开了房间(uiMainOper 换桌/离开): 回到大厅
+    private void OnRoom(int ret, int opt, CurrRoomInfo room, string desc)
+    {
+        if (ret == 1 && opt == 2 && CurrScene == 1) LeaveGame();
     }
 
     //坐下(或断线重连回到桌子)后切到牌桌

@@ -393,7 +393,7 @@ public static class GameWWW
           int taskstate = int.Parse(ret.arr8);
           Desk.Players[0].Task.SetTaskState(taskid, taskstate);
           if (int.Parse(ret.arr8) == 2) {
-            Desk.Players[0].Task.GiveTaskPrize(Desk.Players[0], taskstate);
+            Desk.Players[0].Task.GiveTaskPrize(Desk.Players[0], taskid);
           }
         }
       } else {

@@ -60,6 +60,17 @@ public class TicketExchangeManager
     void exchangeCallback(int status, string msg, object arg, string text)
     {
         TicketExchangeData data = status == 0 ? JsonMapper.ToObject<TicketExchangeRet>(text).data : null;
+        if (data != null)
+        {
+            ItemVal = data.my_val;
+            foreach (TicketExchangeInfo info in InfoList)
+            {
+                info.my_val = data.my_val;
+                if (info.autoid != data.req_id) continue;
+                info.g_left = data.g_left;      //列表里这一项的剩余 (UITicketExchangeItem.Refresh)
+                info.u_left = data.u_left;
+            }
+        }
         UIManage.Self.GetFrm<UIFrmTicketExchange>().ExchangeCallback(status, msg, arg, data);
     }
 }

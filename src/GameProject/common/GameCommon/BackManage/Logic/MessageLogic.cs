@@ -2238,7 +2238,7 @@ public class MessageLogic : MonoBehaviour
             {
                 player.Newhead = string.Empty;
             }
-            player.Autograph = Msg.ReadUTf8String(120);
+            player.Autograph = GameSDK.GetUTF8String(Msg.ReadUTf8String(120));
             byte[] tokenBytes = new byte[4];
             GameZXMath.Int32ToBytes(player.Token, tokenBytes);
             tokenBytes[0] = (byte)~tokenBytes[0];
@@ -2268,6 +2268,7 @@ public class MessageLogic : MonoBehaviour
         int pos = 2;
         int delay = Msg.MessageValue[pos];
         CloseSocket();
+        m_LoginState = 0;
         Start_SendReLogin(delay);
         return 0;
     }
