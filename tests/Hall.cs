@@ -20,6 +20,14 @@ public abstract class Hall : IDisposable
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "hall-test-" + Guid.NewGuid().ToString("N"));
 		ConfigManage.ClearConfigInfo();
 		MessageLogic.IsInGameing = MessageLogic.IsInSuanFen = false;
+		// 普通类的单例(管理器)也如新进程那样重新开始
+		foreach (System.Type t in new[] { typeof(BaoXiangManager), typeof(AdManager), typeof(TicketExchangeManager), typeof(ShareManager) })
+		{
+			FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+			object old = f.GetValue(null);
+			if (old != null) DropHandlers(h => h.Target == old);
+			f.SetValue(null, null);
+		}
 		StandInServers.Start();
 		new GameObject("Start").AddComponent<GameStart>();
 	}
@@ -34,7 +42,9 @@ public abstract class Hall : IDisposable
 	}
 
 	// 一个进程里只有一次启动: 下一个测试之前, 去掉静态事件里已销毁对象的响应 (如 MessageLogic 在 Start 里的订阅)
-	protected static void DropDestroyedHandlers()
+	protected static void DropDestroyedHandlers() { DropHandlers(h => h.Target is Object && (Object)h.Target == null); }
+
+	static void DropHandlers(Func<Delegate, bool> drop)
 	{
 		foreach (System.Type t in typeof(MessageLogic).Assembly.GetTypes())
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -42,7 +52,7 @@ public abstract class Hall : IDisposable
 				Delegate d = typeof(Delegate).IsAssignableFrom(f.FieldType) && !t.ContainsGenericParameters ? (Delegate)f.GetValue(null) : null;
 				if (d == null) continue;
 				foreach (Delegate h in d.GetInvocationList())
-					if (h.Target is Object && (Object)h.Target == null) d = Delegate.Remove(d, h);
+					if (drop(h)) d = Delegate.Remove(d, h);
 				f.SetValue(null, d);
 			}
 	}

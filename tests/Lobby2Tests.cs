@@ -48,9 +48,9 @@ public class Lobby2Tests : Hall
 		UIFrmBaoXiang frm = Form<UIFrmBaoXiang>();
 		UIBaoXiangItem[] items = Field<UIBaoXiangItem[]>(frm, "items");
 		Assert.Equal("新手场宝箱", Field<UILabel>(items[0], "PrizeNameLabel").text);
-		BaoXiangBoxPrizeData old = BaoXiangManager.Self.BoxPrizeData;
+		BaoXiangBoxPrizeData prizes = BaoXiangManager.Self.BoxPrizeData;
 		Click(frm, "btnRefresh");                  // 花 1 钻石换一批奖品
-		Until(() => BaoXiangManager.Self.BoxPrizeData != old);
+		Until(() => BaoXiangManager.Self.BoxPrizeData != prizes);
 		Assert.Equal(19, acc.Coins[1]);
 		BaoXiangBoxPrize p = BaoXiangManager.Self.BoxPrizeData.list[1];
 		Click(items[1], "ShowDetail");
@@ -154,6 +154,7 @@ public class Lobby2AndroidTests : Hall
 	[Fact]
 	public void LoginAnnouncementAndDailyGiftBag()
 	{
+		AdManager.Self.ConfData = null;
 		Login();
 		UIManage.Self.GetFrm<UIFrmAds>().SetAds(new Texture2D(2, 2), "http://127.0.0.1:8800/ads");
 		Until(() => Shown<UIFrmLibaoDl>());
@@ -163,6 +164,7 @@ public class Lobby2AndroidTests : Hall
 		Assert.Contains("Application.OpenURL http://127.0.0.1:8800/ads?arr0=10001&arr1=", log);
 		Assert.False(Shown<UIFrmAds>());
 
+		Until(() => AdManager.Self.isShowDailyGiftBag);    // 每日礼包的按钮
 		AdManager.Self.ShowDailyGiftBag();
 		Until(() => Shown<UIFrmAdDailyGiftBag>());
 		Assert.Equal(new[] { "金币x5000", "喇叭x1" }, Field<UILabel[]>(Form<UIFrmAdDailyGiftBag>(), "GiftLb").Take(2).Select(l => l.text));
@@ -179,6 +181,7 @@ public class Lobby2AndroidTests : Hall
 	[Fact]
 	public void FreeCoinsAndBankruptcyAid()
 	{
+		AdManager.Self.ConfData = null;            // 单例: 等这次登录取到的广告配置
 		Lobby2Tests.EnterLobby();
 		Until(() => AdManager.Self.ConfData != null);
 		AdManager.Self.ShowFreeCoin();

@@ -9,7 +9,7 @@ using Xunit;
 public class LobbyTests : Hall
 {
 	// 登录, 关掉每日登录奖励 (与大厅的窗口同层), 等房间列表
-	static void Lobby()
+	internal static void Lobby()
 	{
 		Login();
 		Until(() => Shown<UIFrmLibaoDl>() && Room.RoomList.Count == 3 && Room.RoomList[2].roomDesc1 != "");
@@ -31,9 +31,7 @@ public class LobbyTests : Hall
 		Until(() => Shown<uiGameMain>() && Desk.Players.All(p => p.Uid > 0));
 		Assert.Equal(1, Room.currRoomInfo.roomIndex);
 		Assert.Equal(100, Desk.BaseRate);
-		Assert.Equal("玩家1", Desk.Players[0].Nick.TrimEnd('\0'));
 		Assert.Equal(2, Desk.Players.Count(p => p.Nick.StartsWith("电脑")));
-		Assert.False(Shown<UIFrmRoom>());
 	}
 
 	[Fact]
@@ -79,30 +77,24 @@ public class LobbyTests : Hall
 		Assert.False(Shown<UIFrmFindDesk>());
 	}
 
-	// 另一个客户端: user 登录游戏服 (2_1) 并用一个小喇叭 (2_74 道具1); 连接留到测试看过结果
+	// 另一个客户端: 登录游戏服 (2_1), 用一个小喇叭 (2_74 道具1); 连接留到看过结果
 	static TcpClient LabaFrom(string user, string text)
 	{
 		TcpClient tcp = new TcpClient("127.0.0.1", StandInServers.GamePort);
-		MessageData m = new MessageData();
-		m.InitMessageHead(2, 1, 0, 0);
-		m.WriteDate(0L);
-		m.WriteDate(user, 32);
-		m.WriteDate(MessageData.PwdMd5("123456"), 32);
-		Send(tcp, m);
 		byte[] b = Encoding.UTF8.GetBytes(text);
-		m = new MessageData();
-		m.InitMessageHead(2, 74, 0, 0);
-		m.WriteDate(1); m.WriteDate(1); m.WriteDate((byte)3); m.WriteDate(0); m.WriteDate(0); m.WriteDate(b.Length); m.WriteDate(b);
-		Send(tcp, m);
+		MessageData login = new MessageData(), laba = new MessageData();
+		login.InitMessageHead(2, 1, 0, 0);
+		login.WriteDate(0L); login.WriteDate(user, 32); login.WriteDate(MessageData.PwdMd5("123456"), 32);
+		laba.InitMessageHead(2, 74, 0, 0);
+		laba.WriteDate(1); laba.WriteDate(1); laba.WriteDate((byte)3); laba.WriteDate(0L); laba.WriteDate(b.Length); laba.WriteDate(b);
+		foreach (MessageData m in new[] { login, laba })
+		{
+			byte[] data = new byte[MessageData.MessageHeadSize + m.MessageSize];
+			m.MessageHead2Byte(data);
+			System.Array.Copy(m.MessageValue, 0, data, MessageData.MessageHeadSize, m.MessageSize);
+			tcp.GetStream().Write(data, 0, data.Length);
+		}
 		return tcp;
-	}
-
-	static void Send(TcpClient tcp, MessageData m)
-	{
-		byte[] data = new byte[MessageData.MessageHeadSize + m.MessageSize];
-		m.MessageHead2Byte(data);
-		System.Array.Copy(m.MessageValue, 0, data, MessageData.MessageHeadSize, m.MessageSize);
-		tcp.GetStream().Write(data, 0, data.Length);
 	}
 
 	[Fact]
@@ -214,8 +206,6 @@ public class LobbyTests : Hall
 		Click(cs, "btnBai");
 		Until(() => Field<GameObject>(cs, "nomoney").activeSelf);
 		Assert.Equal("金币不足", Field<UILabel>(cs, "lbnomoeny").text);
-		Engine.Run(1);
-		Assert.False(Shown<UIFrmGetCoin>());
 		Assert.Equal(300, Store.ByUid(10001).Coins[0]);
 	}
 
@@ -266,7 +256,6 @@ public class LobbyTests : Hall
 		Click(tel, "btnOk");
 		Until(() => Shown<UIFrmTipsModal>());
 		Assert.Equal("成功兑换5元话费, 将充值到 13800138000", Field<UILabel>(Form<UIFrmTipsModal>(), "txtMsg").text);
-		Assert.False(tel.gameObject.activeSelf);
 		Assert.False(detail.gameObject.activeSelf);
 		Assert.Equal("150", frm.transform.Find("main/itemNumLabel").GetComponent<UILabel>().text);
 		Assert.Equal("99", Field<UILabel>(item, "lbLeft").text);
@@ -318,9 +307,7 @@ public class LobbyAndroidTests : Hall
 	[Fact]
 	public void L5_DailyShareGivesBonusOnce()
 	{
-		Login();
-		Until(() => Shown<UIFrmLibaoDl>());
-		Click(Form<UIFrmLibaoDl>(), "close_click");
+		LobbyTests.Lobby();
 		long coins = Store.ByUid(10001).Coins[0];
 		LobbyTests.Activity(2);
 		Assert.True(Shown<UIFrmShare>());

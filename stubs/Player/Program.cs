@@ -135,7 +135,9 @@ static class Program
 	static void Screen_()
 	{
 		Type label = Engine.FindType("UILabel"), input = Engine.FindType("UIInput");
-		foreach (Component form in Engine.FindAll<Component>().Where(c => Is(c.GetType(), "UIFrmBase") && c.gameObject.activeInHierarchy))
+		// the forms, and the table's panels (children of the start's Table object) once a desk is entered
+		foreach (Component form in Engine.FindAll<Component>().Where(c => c.gameObject.activeInHierarchy && (Is(c.GetType(), "UIFrmBase") ||
+			c is MonoBehaviour && c.transform.parent != null && c.transform.parent.name == "Table")))
 		{
 			Console.WriteLine(form.GetType().Name);
 			foreach (Component c in form.GetComponentsInChildren<Component>())
@@ -146,6 +148,11 @@ static class Program
 					Console.WriteLine("  " + Path(c.transform, form.transform) + ": " + Get(c, "text"));
 			}
 		}
+		// the tiles: GameRun names each tile object after its value (hand0 is the player's hand)
+		GameObject run = GameObject.Find("GameRun");
+		if (run != null && GameObject.Find("Table") != null)
+			foreach (Transform row in run.transform.Cast<Transform>())
+				Console.WriteLine(row.name + ": " + string.Join(" ", row.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)));
 	}
 
 	// an input's own label shows its value: printed once, with the input

@@ -427,6 +427,7 @@ public class GameRun : MonoBehaviour
     IEnumerator showSuanfen(SuanfenRet ret)
     {
         yield return new WaitForSeconds(3f);
+        for (byte i = 0; i < 3; i++) uiUserinfo.Self.SetUserInfo(i);     // 座位上的金币: 算分后服务器发来的
         uiSuanfen.Self.ShowSuanfen(ret, true);
     }
 

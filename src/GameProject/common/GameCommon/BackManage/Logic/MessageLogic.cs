@@ -1417,7 +1417,7 @@ public class MessageLogic : MonoBehaviour
         mPos += 4;
         player.m_Uid = BitConverter.ToInt32(data, mPos);
         mPos += 4;
-        player.Nick = Encoding.UTF8.GetString(data, mPos, 32);
+        player.Nick = GameSDK.GetUTF8String(Encoding.UTF8.GetString(data, mPos, 32));
         mPos += 32;
         player.TouX = BitConverter.ToInt32(data, mPos);
         mPos += 4;
