@@ -49,7 +49,10 @@ public abstract class Hall : IDisposable
 		foreach (System.Type t in typeof(MessageLogic).Assembly.GetTypes())
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				Delegate d = typeof(Delegate).IsAssignableFrom(f.FieldType) && !t.ContainsGenericParameters ? (Delegate)f.GetValue(null) : null;
+				if (t.ContainsGenericParameters || f.IsLiteral || f.IsInitOnly) continue;
+				// 单例(Self)指向上个测试已销毁的对象: 如新进程那样为空
+				if (typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(null) is Object o && o == null) f.SetValue(null, null);
+				Delegate d = typeof(Delegate).IsAssignableFrom(f.FieldType) ? (Delegate)f.GetValue(null) : null;
 				if (d == null) continue;
 				foreach (Delegate h in d.GetInvocationList())
 					if (drop(h)) d = Delegate.Remove(d, h);

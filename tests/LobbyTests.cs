@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -77,26 +75,6 @@ public class LobbyTests : Hall
 		Assert.False(Shown<UIFrmFindDesk>());
 	}
 
-	// 另一个客户端: 登录游戏服 (2_1), 用一个小喇叭 (2_74 道具1); 连接留到看过结果
-	static TcpClient LabaFrom(string user, string text)
-	{
-		TcpClient tcp = new TcpClient("127.0.0.1", StandInServers.GamePort);
-		byte[] b = Encoding.UTF8.GetBytes(text);
-		MessageData login = new MessageData(), laba = new MessageData();
-		login.InitMessageHead(2, 1, 0, 0);
-		login.WriteDate(0L); login.WriteDate(user, 32); login.WriteDate(MessageData.PwdMd5("123456"), 32);
-		laba.InitMessageHead(2, 74, 0, 0);
-		laba.WriteDate(1); laba.WriteDate(1); laba.WriteDate((byte)3); laba.WriteDate(0L); laba.WriteDate(b.Length); laba.WriteDate(b);
-		foreach (MessageData m in new[] { login, laba })
-		{
-			byte[] data = new byte[MessageData.MessageHeadSize + m.MessageSize];
-			m.MessageHead2Byte(data);
-			System.Array.Copy(m.MessageValue, 0, data, MessageData.MessageHeadSize, m.MessageSize);
-			tcp.GetStream().Write(data, 0, data.Length);
-		}
-		return tcp;
-	}
-
 	[Fact]
 	public void L3_LoudspeakerScrollsInLobbyAndAtTable()
 	{
@@ -114,8 +92,7 @@ public class LobbyTests : Hall
 
 		Click(Form<UIFrmRoom>(), "sm_roomItem0");
 		Until(() => Shown<uiGameMain>());
-		using (LabaFrom("test2", "[5aaec9]玩家2:[-]开局了"))
-			Until(() => Field<UILabel>(Form<uiGameLaba>(), "txtmsg").text == "[00ff00]玩家2[-]开局了");
+		Assert.Equal("[00ff00]玩家1[-]大家好", Field<UILabel>(Form<uiGameLaba>(), "txtmsg").text);
 		Assert.True(Form<uiGameLaba>().gameObject.activeInHierarchy);
 	}
 

@@ -11,7 +11,6 @@ public class TableTests : Hall
 	public override void Dispose()
 	{
 		base.Dispose();
-		MessageLogic.IsInGameing = false;      // 静态的"游戏中": 重开程序时才清, 这里一局没打完就结束了
 		GameServer.HandDelayMs = 500;
 		GameServer.AnswerTimeoutMs = 15000;
 	}
@@ -209,9 +208,6 @@ public class TableTests : Hall
 		MessageLogic.instance.OnClearGameInfo();
 		Engine.Reset();
 		DropDestroyedHandlers();
-		foreach (System.Type t in typeof(GameRun).Assembly.GetTypes())     // 新进程里静态的单例还是空的
-			foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-				if (typeof(Object).IsAssignableFrom(f.FieldType) && !t.ContainsGenericParameters && (Object)f.GetValue(null) == null) f.SetValue(null, null);
 		MessageLogic.IsInGameing = false;
 		new GameObject("Start").AddComponent<GameStart>();
 		LoginAccount("test1", "123456");
