@@ -24,7 +24,7 @@ public class LobbyTests : Hall
 	public void L1_RoomListEnterRoomSitsAtTable()
 	{
 		Lobby();
-		Assert.StartsWith("底注2000", Room.RoomList[2].roomDesc1);
+		Assert.Equal("底注2000，携带50000金币以上可进入", Room.RoomList[2].roomDesc1);
 		Click(Form<UIFrmRoom>(), "sm_roomItem0");
 		Until(() => Shown<uiGameMain>() && Desk.Players.All(p => p.Uid > 0));
 		Assert.Equal(1, Room.currRoomInfo.roomIndex);

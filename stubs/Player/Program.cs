@@ -121,6 +121,13 @@ static class Program
 		Component[] all = Engine.FindAll<Component>().Where(c => c.GetType().Name == w[0]).ToArray();
 		Component c0 = w.Length > 1 ? all.Where(c => c.gameObject.activeInHierarchy).ElementAtOrDefault(int.Parse(w[1])) :
 			all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+		Type t = Engine.FindType(w[0]);
+		if (c0 == null && t != null && Is(t, "UIFrmBase"))
+		{
+			// a window not loaded yet: the lobby's buttons (cut away with its prefab) opened it through UIManage.GetFrm
+			object ui = Engine.FindType("UIManage").GetField("Self").GetValue(null);
+			c0 = (Component)ui.GetType().GetMethod("GetFrm").MakeGenericMethod(t).Invoke(ui, null);
+		}
 		if (c0 == null) throw new ArgumentException("no live " + typeName);
 		return c0;
 	}

@@ -2472,9 +2472,9 @@ public class MessageLogic : MonoBehaviour
         {
             Msg.ReadByte();
         }
-        desc1 = Msg.ReadUTf8String(128);
-        desc2 = Msg.ReadUTf8String(128);
-        desc3 = Msg.ReadUTf8String(128);
+        desc1 = GameSDK.GetUTF8String(Msg.ReadUTf8String(128));
+        desc2 = GameSDK.GetUTF8String(Msg.ReadUTf8String(128));
+        desc3 = GameSDK.GetUTF8String(Msg.ReadUTf8String(128));
         int index = Room.GetIndesByRoomIndex(roomIndex);
         if (index >= 0)
         {
