@@ -1,12 +1,10 @@
-using System;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using UnityEngine;
 
 /// <summary>
 /// XML 配置反序列化（XmlSerializer）。根元素名不限（配置文件用 &lt;root ver="N"&gt; 以便版本检查），
-/// 子元素对应 T 的公共字段。空文本或格式错误返回 default。
+/// 子元素对应 T 的公共字段。空文本返回 default。
 /// </summary>
 public static class XMlDesSer
 {
@@ -16,18 +14,10 @@ public static class XMlDesSer
         {
             return default(T);
         }
-        try
+        using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
         {
-            using (XmlReader reader = XmlReader.Create(new StringReader(xml.TrimStart('\uFEFF'))))
-            {
-                reader.MoveToContent();
-                return (T)new XmlSerializer(typeof(T), new XmlRootAttribute(reader.LocalName)).Deserialize(reader);
-            }
-        }
-        catch (Exception e)
-        {
-            Debug.LogError("XmlDeserialize<" + typeof(T).Name + ">: " + e.Message);
-            return default(T);
+            reader.MoveToContent();
+            return (T)new XmlSerializer(typeof(T), new XmlRootAttribute(reader.LocalName)).Deserialize(reader);
         }
     }
 }

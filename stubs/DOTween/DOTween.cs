@@ -6,8 +6,8 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum RotateMode { Fast, FastBeyond360 }
+	public enum LoopType { Restart, Incremental }
 
 	public abstract class Tween
 	{
@@ -32,9 +32,8 @@ namespace DG.Tweening
 			while (true)
 			{
 				float d = Duration;
-				bool back = loopType == LoopType.Yoyo && completedLoops % 2 == 1;
-				if (elapsed < d) { Apply(back ? d - elapsed : elapsed); return false; }
-				Apply(back ? 0f : d);
+				if (elapsed < d) { Apply(elapsed); return false; }
+				Apply(d);
 				completedLoops++;
 				if (loops >= 0 && completedLoops >= loops) { playing = false; complete = true; return true; }
 				OnLoop();
@@ -54,8 +53,6 @@ namespace DG.Tweening
 			playing = true;
 			DOTween.Add(this);
 		}
-
-		public void Kill() { playing = false; DOTween.Remove(this); }
 	}
 
 	// 驱动一个 Vector3 值（缩放、旋转）

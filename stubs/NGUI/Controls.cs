@@ -51,13 +51,7 @@ public class UIEventListener : MonoBehaviour
 	}
 }
 
-public class UIButton : MonoBehaviour
-{
-	public bool isEnabled = true;
-	public List<EventDelegate> onClick = new List<EventDelegate>();
-
-	public void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
-}
+public class UIButton : MonoBehaviour { }
 
 public class UIImageButton : MonoBehaviour
 {
@@ -89,7 +83,6 @@ public class UIInput : MonoBehaviour
 			}
 			return mLabel;
 		}
-		set { mLabel = value; }
 	}
 }
 

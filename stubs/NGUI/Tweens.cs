@@ -6,9 +6,6 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
-
-	public Style style = Style.Once;
 	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -37,18 +34,7 @@ public abstract class UITweener : MonoBehaviour
 		if (Time.time < mStartTime) return;
 		mFactor += duration == 0f ? mDirection : amountPerDelta * delta;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= (float)System.Math.Floor(mFactor);
-			else if (mFactor < 0f) mFactor -= (float)System.Math.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - (float)System.Math.Floor(mFactor)); mDirection = -mDirection; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= (float)System.Math.Floor(mFactor); mDirection = -mDirection; }
-		}
-
-		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+		if (duration == 0f || mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = mFactor < 0f ? 0f : 1f;
 			Sample(mFactor, true);
@@ -87,7 +73,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.mDirection = 1f;
 		comp.duration = duration;
 		comp.delay = 0f;
-		comp.style = Style.Once;
 		comp.enabled = true;
 		return comp;
 	}

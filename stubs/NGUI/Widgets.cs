@@ -31,7 +31,6 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-	public UIAtlas atlas;
 	public string spriteName = "";
 }
 
@@ -64,48 +63,10 @@ public class UIAtlas : MonoBehaviour
 	}
 }
 
-// 逐帧切换同物体上 UISprite 的 spriteName：图集中以 namePrefix 开头的图片按名字排序
+// 逐帧动画：UISprite 没有图集（不绘制），没有帧可切换；只有脚本设置的帧率与重新开始
 public class UISpriteAnimation : MonoBehaviour
 {
 	public int framesPerSecond = 30;
-	public string namePrefix = "";
-	public bool loop = true;
-	int mIndex;
-	float mDelta;
-	bool mActive = true;
 
-	List<string> Frames(UISprite sprite)
-	{
-		if (sprite == null || sprite.atlas == null) return new List<string>();
-		return sprite.atlas.spriteList.Select(s => s.name).Where(n => n.StartsWith(namePrefix)).OrderBy(n => n).ToList();
-	}
-
-	void Update()
-	{
-		UISprite sprite = GetComponent<UISprite>();
-		List<string> frames = Frames(sprite);
-		if (!mActive || frames.Count < 2 || framesPerSecond <= 0) return;
-		mDelta += Time.deltaTime;
-		float rate = 1f / framesPerSecond;
-		while (mDelta >= rate)
-		{
-			mDelta -= rate;
-			if (++mIndex >= frames.Count)
-			{
-				mIndex = 0;
-				mActive = loop;
-			}
-			if (mActive) sprite.spriteName = frames[mIndex];
-		}
-	}
-
-	public void Reset()
-	{
-		mActive = true;
-		mIndex = 0;
-		mDelta = 0f;
-		UISprite sprite = GetComponent<UISprite>();
-		List<string> frames = Frames(sprite);
-		if (frames.Count > 0) sprite.spriteName = frames[0];
-	}
+	public void Reset() { }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		static int codes;
 		protected readonly string className;
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className) { this.className = className; }
 
 		internal static Dictionary<string, string> DefaultSettings()
 		{
@@ -31,13 +31,9 @@ namespace UnityEngine
 		}
 
 		public IntPtr GetRawClass() { return Engine.Platform == RuntimePlatform.Android ? new IntPtr(1) : IntPtr.Zero; }
-		public IntPtr GetRawObject() { return GetRawClass(); }
 
 		public void CallStatic(string methodName, params object[] args) { Java(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(Java(methodName, args)); }
-		public void Call(string methodName, params object[] args) { Java(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { return Result<T>(Java(methodName, args)); }
-		public T GetStatic<T>(string fieldName) { return Result<T>(Java(fieldName, new object[0])); }
 
 		static T Result<T>(string s)
 		{
@@ -85,6 +81,5 @@ namespace UnityEngine
 	public static class AndroidJNI
 	{
 		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 	}
 }

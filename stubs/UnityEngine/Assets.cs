@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 		public TextAsset(byte[] data) { this.data = data; }
-		public byte[] bytes { get { return data; } }
 		public string text
 		{
 			get
@@ -105,16 +104,12 @@ namespace UnityEngine
 		float[] data;
 		public int samples { get; private set; }
 		public int channels { get; private set; }
-		public int frequency { get; private set; }
+		int frequency;
 		public float length { get { return frequency == 0 ? 0 : (float)samples / frequency; } }
 
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
-		}
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{
-			return Create(name, lengthSamples, channels, frequency, stream);
+			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
 		}
 		public bool GetData(float[] buffer, int offsetSamples)
 		{
@@ -133,7 +128,7 @@ namespace UnityEngine
 			int channels = BitConverter.ToInt16(b, 22), rate = BitConverter.ToInt32(b, 24), pos = 12;
 			while (pos + 8 <= b.Length && Encoding.ASCII.GetString(b, pos, 4) != "data") pos += 8 + BitConverter.ToInt32(b, pos + 4);
 			int bytes = Math.Min(BitConverter.ToInt32(b, pos + 4), b.Length - pos - 8);
-			AudioClip clip = Create(name, bytes / 2 / channels, channels, rate, false);
+			AudioClip clip = Create(name, bytes / 2 / channels, channels, rate, false, false);
 			for (int i = 0; i < clip.data.Length; i++) clip.data[i] = BitConverter.ToInt16(b, pos + 8 + i * 2) / 32768f;
 			return clip;
 		}
@@ -144,10 +139,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
-		float playEnd = -1;
-		public bool isPlaying { get { return clip != null && playEnd >= 0 && (loop || Time.time < playEnd); } }
-		public void Play() { playEnd = clip == null ? -1 : Time.time + clip.length; }
-		public void Stop() { playEnd = -1; }
+		public void Play() { }
 	}
 
 	public class AudioListener : Behaviour
@@ -156,23 +148,12 @@ namespace UnityEngine
 
 	public static class Microphone
 	{
-		static AudioClip recording;
-		static float start, seconds;
-		static bool loop, on;
 		public static string[] devices { get { return new[] { "Microphone" }; } }
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
-			Microphone.loop = loop; seconds = lengthSec; start = Time.time; on = true;
-			return recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+			return AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false, false);
 		}
-		public static bool IsRecording(string deviceName) { return on && (loop || Time.time - start < seconds); }
-		public static int GetPosition(string deviceName)
-		{
-			if (recording == null) return 0;
-			int n = (int)((Time.time - start) * recording.frequency);
-			return loop ? n % recording.samples : Math.Min(n, recording.samples);
-		}
-		public static void End(string deviceName) { on = false; }
+		public static void End(string deviceName) { }
 	}
 
 	public class Mesh : Object { }
@@ -187,7 +168,6 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 }

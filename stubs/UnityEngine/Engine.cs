@@ -53,15 +53,14 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Action> nextFrame = new List<Action>();
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
-		public static IEnumerable<Object> AllObjects
+		public static IEnumerable<T> FindAll<T>()
 		{
-			get { return AllGameObjects().SelectMany(g => new Object[] { g }.Concat(g.components.Where(c => !c.destroyed))).ToList(); }
+			return AllGameObjects().SelectMany(g => new Object[] { g }.Concat(g.components.Where(c => !c.destroyed))).OfType<T>().ToList();
 		}
-		public static IEnumerable<T> FindAll<T>() { return AllObjects.OfType<T>(); }
 		internal static List<GameObject> AllGameObjects() { return roots.ToArray().SelectMany(r => r.Tree(true)).ToList(); }
 
 		public static void Reset()
@@ -103,10 +102,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.done && c.owner.go.activeInHierarchy && c.Ready()) c.Step();
-			foreach (MonoBehaviour mb in mbs)
-				if (mb.enabledNow && mb.started && !mb.destroyed) Message(mb, "LateUpdate", null);
-			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
-				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+			foreach (Object d in destroyQueue.ToArray()) { destroyQueue.Remove(d); DestroyNow(d); }
 			Input.Pressed = KeyCode.None;
 		}
 
@@ -196,14 +192,8 @@ namespace UnityEngine
 						live.Add(mb);
 						Message(mb, "Awake", null);
 					}
-					bool on = active && mb.enabled && !mb.destroyed;
-					if (on && !mb.enabledNow) { mb.enabledNow = true; Message(mb, "OnEnable", null); }
-					else if (!on && mb.enabledNow)
-					{
-						mb.enabledNow = false;
-						Message(mb, "OnDisable", null);
-						if (!active) mb.StopAllCoroutines();
-					}
+					if (!active && mb.enabledNow) mb.StopAllCoroutines();
+					mb.enabledNow = active && mb.enabled;
 				}
 			}
 		}
@@ -227,7 +217,6 @@ namespace UnityEngine
 			MonoBehaviour mb = comp as MonoBehaviour;
 			if (mb != null)
 			{
-				if (mb.enabledNow) { mb.enabledNow = false; Message(mb, "OnDisable", null); }
 				if (mb.awoken) Message(mb, "OnDestroy", null);
 				mb.StopAllCoroutines();
 				mb.CancelInvoke();

@@ -12,7 +12,7 @@ namespace UnityEngine
 		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
 		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
 	}
-	public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+	public enum UserAuthorization { Microphone = 2 }
 
 	public static class Application
 	{
@@ -49,7 +49,6 @@ namespace UnityEngine
 		static void Put(string key, object v) { Prefs[key] = JsonSerializer.SerializeToElement(v); Save(); }
 		public static void SetString(string key, string value) { Put(key, value); }
 		public static void SetInt(string key, int value) { Put(key, value); }
-		public static void SetFloat(string key, float value) { Put(key, value); }
 		public static string GetString(string key, string defaultValue = "")
 		{
 			JsonElement v;
@@ -59,11 +58,6 @@ namespace UnityEngine
 		{
 			JsonElement v; int i;
 			return Prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out i) ? i : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0)
-		{
-			JsonElement v;
-			return Prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		}
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
@@ -77,17 +71,14 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3 }
 
 	public static class Debug
 	{
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception e) { Engine.Fail(e); }
 
 		// the host may listen (the Player prints, tests can collect)

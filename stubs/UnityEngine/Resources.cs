@@ -16,7 +16,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		// folders whose missing images the code draws anyway: they load as a blank texture
 		static readonly string[] artFolders = { "img/", "Libao/", "ComIco/", "headImg/" };
-		public const int ArrayPlaceholderCount = 4;
+		const int ArrayPlaceholderCount = 4;
 
 		static List<string> Files(string path)
 		{

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 /// </summary>
 public class GameMatchInfo
 {
-    public event Event_MatchInfo event_Change;      // 详情或排行更新后
-
     public byte match_type;
     public int bsIndex;
     public int matchId;
@@ -42,13 +40,7 @@ public class GameMatchInfo
     public int matchState;
     public bool IsUpdate;
 
-    public void OnUpdateChange()
-    {
-        if (event_Change != null)
-        {
-            event_Change(this);
-        }
-    }
+    public void OnUpdateChange() { }    // 详情或排行更新后; 没有界面订阅
 
     /// <summary>
     /// 从开始报名到比赛结束之间显示

@@ -68,7 +68,6 @@ public class TicketExchangeManager
                 info.my_val = data.my_val;
                 if (info.autoid != data.req_id) continue;
                 info.g_left = data.g_left;      //列表里这一项的剩余 (UITicketExchangeItem.Refresh)
-                info.u_left = data.u_left;
             }
         }
         UIManage.Self.GetFrm<UIFrmTicketExchange>().ExchangeCallback(status, msg, arg, data);

@@ -244,7 +244,6 @@ public class GameRun : MonoBehaviour
     public void G_SetCaifu(int dijin, int caifubeilv)
     {
         dd.DeskDijin = dijin;
-        dd.Caifubeilv = caifubeilv;
         dd.CurrGameState = (uint)EnumDeskState.Jiabei;
         uiMainOper.Self.GameBegin();
         uiGameBegin.Self.Show();
@@ -272,10 +271,8 @@ public class GameRun : MonoBehaviour
     public void G_Begin(byte bankerIdx, byte[] dice, List<byte> myHand)
     {
         dd.CurrGameState = (uint)EnumDeskState.Playing;
-        dd.BankerIndex = bankerIdx;
         dd.Hands[0] = myHand;
         dd.HandCount[1] = dd.HandCount[2] = 13;
-        dd.LeftPai = 84 - 39;
         MessageLogic.OnGameStart();
         UIPiaoFen.Self.ShowPiao(false, 0);
         if (uiGameBegin.Self.gameObject.activeSelf) uiGameBegin.Self.Hide();
@@ -292,7 +289,6 @@ public class GameRun : MonoBehaviour
     public void G_Qipai(byte idx, PaiOper oper, byte pai, int left)
     {
         Turn(idx);
-        dd.LeftPai = left;
         Wall.Fapai(1, oper == PaiOper.OPER_NULL);
         uiGameOper.Self.Hide();
         uiDaojishi.Self.Hide();
@@ -321,7 +317,6 @@ public class GameRun : MonoBehaviour
             case PaiOper.OPER_CHUPAI:
                 Take(idx, pai, 1);
                 dd.Outs[idx].Add(pai);
-                dd.LastPai = pai;
                 dd.LastPaiIdx = idx;
                 SoundHelper.Self.PlayOper(idx, oper, pai);
                 Draw(idx);
@@ -444,7 +439,6 @@ public class GameRun : MonoBehaviour
         dd.Hands[0] = myHand;
         handCnt.CopyTo(dd.HandCount, 0);
         dd.Outs[lastIdx].AddRange(outPais);
-        dd.LastPai = dachu;
         dd.LastPaiIdx = lastIdx;
         foreach (byte[] p in pengInfo) dd.Melds[Desk.GetPlayerIndexBySiteId(p[0])].Add(new byte[] { p[1], p[2] });
         for (byte s = 0; s < 3; s++) dd.Piao[Desk.GetPlayerIndexBySiteId(s)] = piao[s];

@@ -4,10 +4,9 @@ using System.Linq;
 /// <summary>玩家可做的一个操作</summary>
 public class PlayerOper
 {
-    public byte Idx;        // 玩家索引
     public PaiOper Oper;
     public byte Pai;
-    public PlayerOper(byte idx, PaiOper oper, byte pai) { Idx = idx; Oper = oper; Pai = pai; }
+    public PlayerOper(byte idx, PaiOper oper, byte pai) { Oper = oper; Pai = pai; }
 }
 
 /// <summary>一张桌子一局的数据. 索引都是玩家索引(0 = 自己)</summary>
@@ -16,13 +15,11 @@ public class DeskData
     public uint CurrGameState = (uint)EnumDeskState.DataInit;
     public byte CurrPlayerIndex;        // 当前摸牌/出牌的玩家
     public byte CurrPlayerSeat;         // 他的座位号
-    public byte BankerIndex;
-    public int DeskDijin, Caifubeilv;
+    public int DeskDijin;
     public int[] JiaBeiVal = { 1, 1, 1 };
     public byte[] Piao = new byte[3];
     public byte rec4_100Cmd;
-    public int LeftPai;                 // 牌墙剩余
-    public byte LastPai, LastPaiIdx;    // 最后打出的牌和出牌的人
+    public byte LastPaiIdx;             // 最后出牌的人
     public byte LastQi;                 // 自己最后摸到的牌
     public byte HuPai;
     public List<byte> BugangPaiNoFen = new List<byte>();   // 能杠时选了碰的牌, 以后补杠不算分
@@ -39,7 +36,7 @@ public class MJHelper
 {
     public static readonly byte[] AllKinds = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 11, 12, 13, 14, 15, 16, 17, 18, 19, 31, 32, 33 };
 
-    public static int[] Counts(IEnumerable<byte> pais)
+    static int[] Counts(IEnumerable<byte> pais)
     {
         int[] c = new int[34];
         foreach (byte p in pais) c[p]++;
@@ -96,7 +93,7 @@ public class MJHelper
     }
 
     /// <summary>3n+2张时打出后能听牌的牌</summary>
-    public static List<byte> TingChupai(List<byte> pais)
+    static List<byte> TingChupai(List<byte> pais)
     {
         List<byte> ret = new List<byte>();
         foreach (byte p in pais.Distinct())
