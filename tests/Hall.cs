@@ -18,7 +18,11 @@ public abstract class Hall : IDisposable
 		Engine.Reset();
 		Engine.Platform = platform;
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "hall-test-" + Guid.NewGuid().ToString("N"));
+		DropAndroidData();
 		ConfigManage.ClearConfigInfo();
+		// 配置对象 (道具表和它已下载的图标) 也如新进程那样未载入
+		foreach (FieldInfo f in typeof(GameConfig).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (f.Name.StartsWith("m") && !f.FieldType.IsValueType) f.SetValue(null, null);
 		MessageLogic.IsInGameing = MessageLogic.IsInSuanFen = false;
 		// 普通类的单例(管理器)也如新进程那样重新开始
 		foreach (System.Type t in new[] { typeof(BaoXiangManager), typeof(AdManager), typeof(TicketExchangeManager), typeof(ShareManager) })
@@ -38,7 +42,15 @@ public abstract class Hall : IDisposable
 		Engine.Reset();
 		DropDestroyedHandlers();
 		StandInServers.Stop();
+		DropAndroidData();
 		Engine.Platform = RuntimePlatform.LinuxPlayer;
+	}
+
+	// 安卓的数据目录是代码写死的 /mnt/sdcard/...(账号, 下载的图标): 每个测试如新设备那样没有它
+	static void DropAndroidData()
+	{
+		if (Directory.Exists("/mnt/sdcard"))
+			foreach (string d in Directory.GetDirectories("/mnt/sdcard", "qp.gamehall.example.*")) Directory.Delete(d, true);
 	}
 
 	// 一个进程里只有一次启动: 下一个测试之前, 去掉静态事件里已销毁对象的响应 (如 MessageLogic 在 Start 里的订阅)

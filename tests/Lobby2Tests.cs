@@ -222,7 +222,7 @@ public class Lobby2AndroidTests : Hall
 		Login();
 		Until(() => Shown<UIFrmLibaoDl>());
 		Assert.Contains("超值礼包: 5万金币+5个喇叭+5张加倍卡", Screen());
-		Assert.Contains("喇叭x5", Screen());
+		foreach (string item in new[] { "金币x50000", "喇叭x5", "加倍卡x5" }) Assert.Contains(item, Screen());   // 图标还在下载
 		Click(Form<UIFrmLibaoDl>(), "ok_click");
 		Assert.Contains("Android: com.garratia.game.thirdPayG2T()", log);
 		Assert.Null(UIManage.Self.Curr_libao);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources (the Unity engine): loads from every folder named Resources under src/;
-// a prefab is a JSON file (see /tmp/team/BRIEF.md) or, where none exists, a placeholder built from the script class.
+// a prefab is a JSON file {"script": root class (default: the file name), "objects": {child path ("" = root): {component type:
+// {member: value}}}} or, where none exists, a placeholder built from the script class (a child per public or [SerializeField] field).
 using System;
 using System.Collections;
 using System.Collections.Generic;

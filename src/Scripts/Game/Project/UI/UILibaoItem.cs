@@ -26,6 +26,7 @@ public class UILibaoItem : MonoBehaviour {
             tex = it.GetItemIco();
         }
         img.mainTexture = tex;
+        if (tex == null) return;    // 图标还在下载
         if (tex.width > 90)
         {
             img.width = 90;
