@@ -42,11 +42,10 @@ public abstract class Hall : IDisposable
 		Engine.Reset();
 		DropDestroyedHandlers();
 		StandInServers.Stop();
-		DropAndroidData();
 		Engine.Platform = RuntimePlatform.LinuxPlayer;
 	}
 
-	// 安卓的数据目录是代码写死的 /mnt/sdcard/...(账号, 下载的图标): 每个测试如新设备那样没有它
+	// 安卓的数据目录是代码写死的 /mnt/sdcard/...(账号, 下载的图标): 每个测试开始时如新设备那样没有它
 	static void DropAndroidData()
 	{
 		if (Directory.Exists("/mnt/sdcard"))
