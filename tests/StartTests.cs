@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +18,37 @@ public class StartTests : Hall
 		Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "game/gametip")));
 		Assert.Contains("新的提示", ConfigManage.GetConfigInfo("game/gametip"));
 		Assert.Empty(Engine.Errors);
+	}
+
+	// 配置服务器给了文件列表地址, 列表却下载出错: 检查照样结束, 登录选择照常出来
+	[Fact]
+	public void FailedConfigListDownloadStillShowsLoginChoice()
+	{
+		HttpListener web = new HttpListener();
+		web.Prefixes.Add("http://127.0.0.1:8801/");
+		web.Start();
+		new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext c = web.GetContext();
+					bool check = c.Request.Url.AbsolutePath == "/check";
+					byte[] b = Encoding.UTF8.GetBytes(check ? "http://127.0.0.1:8801/list|1" : "busy");
+					c.Response.StatusCode = check ? 200 : 503;
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+			}
+			catch (Exception) { }   // Close 停了监听
+		}) { IsBackground = true }.Start();
+		string path = Path.Combine(Application.persistentDataPath, "game/gameconfigver_w");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "<root ver=\"1\" check=\"http://127.0.0.1:8801/check\"/>");
+		try { WaitLoginChoice(); }
+		finally { web.Close(); }
+		Assert.Equal("<root ver=\"1\" check=\"http://127.0.0.1:8801/check\"/>", File.ReadAllText(path));
 	}
 
 	[Fact]

@@ -297,11 +297,15 @@ public class ConfigManage
 			ConfigManage.MainText = www.text;
 			this.CheckSubConfigVer(www.text);
 		}
+		else
+		{
+			this.OnCheckFinish(-2);
+		}
 	}
 
 	private void DownLoadSubConfig(List<string> url, string filepath, string fid, int ver)
 	{
-		int index = UnityEngine.Random.Range(0, url.Count - 1);
+		int index = UnityEngine.Random.Range(0, url.Count);
 		string text = url[index] + "?" + ConfigManage.GetWWWSubmitArg() + "&fid=" + fid + "&ver=" + ver;
 		UnityEngine.Debug.Log("tmpurl=" + text);
 		MessageLogic.instance.StartCoroutine(GameWWW.WWW(text, null, 5, 5f, 0f, new GameWWW.WWWCallBack(this.DownLoadSubConfigCallBack), filepath));
@@ -401,6 +405,8 @@ public class ConfigManage
 	public static void ALlConfigCheck(CheckConfigFinshCallBack callback)
 	{
 		ConfigManage.CheckAllConfigCallback = callback;
+		ConfigManage.hasDownError = false;
+		ConfigManage.MainText = string.Empty;
 		ConfigManage configManage = new ConfigManage();
 		configManage.CheckAllConfigVer("game/gameconfigver_w", 2, new CheckConfigFinshCallBack(ConfigManage.OneConfigCheckFinish));
 	}
