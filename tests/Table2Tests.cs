@@ -91,6 +91,23 @@ public class Table2Tests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// T6 背景音乐放着时关掉, 其间的音效不借用停用的背景音源; 再打开仍是背景音乐
+	[Fact]
+	public void T6_EffectWhileMusicMutedKeepsMusicClip()
+	{
+		WaitLoginChoice();
+		Field<Dictionary<string, List<AudioClip>>>(ResHelper.Self, "AllSound")["back"] = new List<AudioClip> { AudioClip.Create("back", 44100, 1, 44100, false, false) };
+		SoundHelper.Self.PlayBackSound();
+		SoundHelper.Self.BackSoundEnable = false;
+		SoundHelper.Self.PlaySound("btnChi");
+		Engine.Run(1);
+		SoundHelper.Self.BackSoundEnable = true;
+		AudioSource back = Field<AudioSource>(SoundHelper.Self, "backSource");
+		Assert.Equal("back", back.clip.name);
+		Assert.True(back.enabled);
+		Assert.True(Played("btnChi"));
+	}
+
 	int voiceSite = -1;
 	string voiceFile;
 	byte[] voice;

@@ -93,7 +93,7 @@ public class SoundHelper : MonoBehaviour {
 		if(clip!=null){
 			AudioSource source=null;
 			foreach(AudioSource ad in allAudio){
-				if(!ad.enabled){
+				if(!ad.enabled&&ad!=backSource){
 					source=ad;
 					break;
 				}
@@ -127,6 +127,7 @@ public class SoundHelper : MonoBehaviour {
 		string currSoundName = sceneIndex == 0 ? "back" : "back2";
 		if (backSound == null) {
 			AudioSource source=PlaySound(currSoundName,true);
+			if(source==null)return;
 			source.volume=0;
 			backSource = source;
 			backSound = source.gameObject;
@@ -186,7 +187,7 @@ public class SoundHelper : MonoBehaviour {
 		if(clip!=null){
 			AudioSource source=null;
 			foreach(AudioSource ad in allAudio){
-				if(!ad.enabled){
+				if(!ad.enabled&&ad!=backSource){
 					source=ad;
 					break;
 				}
