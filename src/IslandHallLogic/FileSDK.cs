@@ -6,7 +6,7 @@ public class FileSDK
 {
 	public static string GetFileDir(string filepath)
 	{
-		return filepath.Substring(0, filepath.LastIndexOf('/'));
+		return Path.GetDirectoryName(Path.GetFullPath(filepath));
 	}
 
 	public static void MakeDir(string path)
