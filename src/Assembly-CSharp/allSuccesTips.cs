@@ -17,14 +17,15 @@ public class AllSuccesTips : UIFrmBase
 		if (!(val == string.Empty))
 		{
 			lbtip.text = val;
-			StartCoroutine(timer());
+			StopCoroutine("timer");
+			StartCoroutine("timer", stoptime);
 		}
 	}
 
-	private IEnumerator timer()
+	private IEnumerator timer(int stoptime)
 	{
 		int temp = 0;
-		while (temp < 10)
+		while (temp < stoptime)
 		{
 			yield return new WaitForSeconds(1f);
 			temp++;

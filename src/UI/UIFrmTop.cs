@@ -43,5 +43,6 @@ public class UIFrmTop : UIFrmBase
     public void sm_btnClose_click()
     {
         this.Hide();
+        OnOperRet = null;
     }
 }

@@ -31,14 +31,15 @@ public class UIFrmTips : UIFrmBase
         }
         txtVal = txt;
         txtMsg.text = txtVal;
+        isdaojishi = false;
         dotVal = 1;
         rotateVal = 360;
         psTime = 0;
         this.Show();
         bShow = true;
+        StopCoroutine("laterHide");
         if (time > 0)
         {
-            StopCoroutine("laterHide");
             StartCoroutine("laterHide", time);
         }
     }
