@@ -44,9 +44,14 @@ public class UIFrmBG : UIFrmBase {
     {
         foreach (UITexture item in bgTexture)
         {
-            item.width = ((Screen.width * 600 / Screen.height) + 1) / 2*2;
+            item.width = ((Screen.width * (normalScreenHeight + 2) / Screen.height) + 1) / 2*2;
             item.height = normalScreenHeight + 2;
         }      
+    }
+
+    void OnDestroy()
+    {
+        UICamera.onScreenResize -= OnScreenResize;
     }
 
     public void Show(bool showlg)

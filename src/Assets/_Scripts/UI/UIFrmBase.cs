@@ -136,10 +136,11 @@ public class UIFrmBase : MonoBehaviour {
             //根据UILayer控制UI窗体需要隐藏的状态(先将之前的Layer隐藏)
             if (uilayer != UILayer.BackGround)
             {
-                int length = UIFrmBase.AllFrmArr.Count - 1;
+                UIFrmBase[] frmArr = UIFrmBase.AllFrmArr.ToArray();    //Hide会给AllFrmArr排序, 遍历它的副本
+                int length = frmArr.Length - 1;
                 for (int i = length; i > -1; --i)
                 {
-                    UIFrmBase element = UIFrmBase.AllFrmArr[i];
+                    UIFrmBase element = frmArr[i];
                     if (element != null && element.uilayer == this.uilayer && element != this)
                     {
                         element.Hide();
