@@ -17,7 +17,7 @@ public class ConstString
     public static string GetRobtName(int ranNum)
     {
         System.Random random = new System.Random(ranNum);
-        string rbtName = nameArr[random.Next(0, nameArr.Length - 1)];
+        string rbtName = nameArr[random.Next(0, nameArr.Length)];
         return rbtName;
     }
 

@@ -37,7 +37,7 @@ public static class GameTip
     {
         if (generalTips != null)
         {
-            int index = Random.Range(0, generalTips.Length - 1);
+            int index = Random.Range(0, generalTips.Length);
             return generalTips[index].tip;
         }
         return string.Empty;
@@ -47,7 +47,7 @@ public static class GameTip
     {
         if (gameTips != null)
         {
-            int index = Random.Range(0, gameTips.Length - 1);
+            int index = Random.Range(0, gameTips.Length);
             return gameTips[index].tip;
         }
         return string.Empty;
