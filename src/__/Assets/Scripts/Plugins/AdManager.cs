@@ -144,6 +144,9 @@ public class AdManager {
 			UIManage.Self.GetFrm<UIFrmTipsModal> ().Show (string.Format ("您观看视频的频率过高，\n请{0}秒后再来!", leftTime));
 			return;
 		}
+		if(ConfData == null) {
+			return;
+		}
 		AdGetConfInfo info = ConfData.list [TypeFreeCoin.ToString ()];
 		if(info.count <= info.ucount) {
 			UIManage.Self.GetFrm<UIFrmTipsModal> ().Show ("您今日的免费金币次数已用完，\n请明天再来！");
@@ -156,7 +159,7 @@ public class AdManager {
 	/// 破产处理，不弹窗
 	/// </summary>
 	public void ShowDibaoCoin() {
-		if (GameConfig.FreeCoinEnable == 0) {
+		if (GameConfig.FreeCoinEnable == 0 || ConfData == null) {
 			return;
 		}
 		AdGetConfInfo info = ConfData.list [TypeFreeCoin.ToString ()];
