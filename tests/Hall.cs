@@ -103,6 +103,13 @@ public abstract class Hall : IDisposable
 
 	protected static void Type(Component form, string input, string text) { Field<UIInput>(form, input).value = text; }
 
+	// 服务器地址的设置 (game/hallurl_w 里的一项), 如设置文件里写的那样
+	protected static void HallUrl(string name, object value)
+	{
+		object urls = typeof(GameConfig).GetField("hallURL", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		urls.GetType().GetField(name).SetValue(urls, value);
+	}
+
 	// 所有可见的文字, 如屏幕上所见
 	protected static string Screen()
 	{

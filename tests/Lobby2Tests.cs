@@ -65,6 +65,25 @@ public class Lobby2Tests : Hall
 	}
 
 	[Fact]
+	public void TreasureBoxAskedOutsideARoomStillWorksInOne()
+	{
+		EnterLobby();
+		Store.ByUid(10001).WinNum += 1200;
+		Until(() => BaoXiangManager.Self.IsInited);
+		BaoXiangManager.Self.getUserJd(1);          // 大厅里: 没有当前房间, 也就没有宝箱
+		BaoXiangManager.Self.getBoxPrize(true);
+		BaoXiangManager.Self.getReward(0);
+		Assert.Empty(Engine.Errors);
+		Click(Form<UIFrmRoom>(), "sm_roomItem0");
+		Until(() => BoxIcon() == "1000/1000" && BaoXiangManager.Self.BoxPrizeData != null);
+		Click(Form<BaoXiangIcon>(), "OnClick");
+		Until(() => Shown<UIFrmBaoXiang>());
+		Click(Field<UIBaoXiangItem[]>(Form<UIFrmBaoXiang>(), "items")[0], "OnClick");
+		Until(() => BoxIcon() == "200/3000");
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void MatchListKeptAndSignUpOnEnteringMatchRoom()
 	{
 		GameServer.Matches[0].Applied.AddRange(new[] { 10002, 10003 });   // 新手赛已有两人报名, 满 3 人开赛

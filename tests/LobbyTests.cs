@@ -1,5 +1,9 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +16,27 @@ public class LobbyTests : Hall
 		Login();
 		Until(() => Shown<UIFrmLibaoDl>() && Room.RoomList.Count == 3 && Room.RoomList[2].roomDesc1 != "");
 		Click(Form<UIFrmLibaoDl>(), "close_click");
+	}
+
+	// 慢的网络: 连上后, 放行了才回答 body 的网址
+	static string SlowUrl(ManualResetEventSlim reply, string body)
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			using (TcpClient c = l.AcceptTcpClient())
+			{
+				c.GetStream().Read(new byte[8192], 0, 8192);
+				reply.Wait();
+				byte[] b = Encoding.UTF8.GetBytes(body);
+				byte[] h = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: " + b.Length + "\r\nConnection: close\r\n\r\n");
+				c.GetStream().Write(h, 0, h.Length);
+				c.GetStream().Write(b, 0, b.Length);
+			}
+			l.Stop();
+		});
+		return "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/";
 	}
 
 	static void Keys(string digits)
@@ -110,6 +135,28 @@ public class LobbyTests : Hall
 		Assert.Contains("喇叭", Screen());
 	}
 
+	[Fact]
+	public void L3_MarqueeQueuedMessagesScrollInTurnAtTheirWidth()
+	{
+		Lobby();
+		UIFrmLaba laba = Form<UIFrmLaba>();
+		UILabel msg = Field<UILabel>(laba, "lbMsg");
+		TweenTransform tw = Field<TweenTransform>(laba, "twAni");
+		msg.width = 10;                            // 消息 10 像素宽, 名字 60
+		Field<UILabel>(laba, "lbName").width = 60;
+		laba.AddMsg("10002υσξ2υσξ玩家2υσξ第一条", false);
+		laba.AddMsg("10003υσξ3υσξ玩家3υσξ第二条", false);
+		Assert.Equal("第一条", msg.text);
+		Until(() => tw.to == Field<Transform[]>(laba, "keypos")[2]);   // 停 3 秒, 再滚过消息的宽度
+		Assert.Equal(1f, tw.duration, 3);
+		Until(() => msg.text == "第二条");
+		laba.AddMsg("10002υσξ2υσξ玩家2υσξ第三条", false);   // 第二条还在滚: 排队
+		Engine.Tick(0.1f);
+		Assert.Equal("第二条", msg.text);
+		Until(() => msg.text == "第三条");
+		Assert.Empty(Engine.Errors);
+	}
+
 	// 任务窗口当前页的各行: 名称 状态
 	static string[] Rows(UIFrmTask frm)
 	{
@@ -184,6 +231,20 @@ public class LobbyTests : Hall
 		Until(() => Field<GameObject>(cs, "nomoney").activeSelf);
 		Assert.Equal("金币不足", Field<UILabel>(cs, "lbnomoeny").text);
 		Assert.Equal(300, Store.ByUid(10001).Coins[0]);
+	}
+
+	[Fact]
+	public void L5_GodOfWealthGivesUpOnStalledNetwork()
+	{
+		Lobby();
+		ManualResetEventSlim reply = new ManualResetEventSlim();
+		HallUrl("URL_MoneyCost", SlowUrl(reply, ""));
+		Activity(0);
+		Click(Form<Caishen>(), "btnBai");
+		Until(() => Shown<AllSuccesTips>(), 14);   // 拜 1 秒, 请求最多等 10 秒
+		Assert.Equal("网络连接失败，请稍后重试", Field<UILabel>(Form<AllSuccesTips>(), "lbtip").text);
+		Assert.False(Shown<Caishen>());
+		reply.Set();
 	}
 
 	[Fact]
@@ -273,6 +334,26 @@ public class LobbyTests : Hall
 		Click(frm, "btnCharmRank");
 		Until(() => Row(rows[0]) == "1 玩家1 100");
 		Assert.Equal("1", mine.text);
+	}
+
+	[Fact]
+	public void L7_EarlierTabArrivingLateIsNotShown()
+	{
+		lock (Store.Lock) Store.ByUid(10001).Coins[6] = 10000;
+		Lobby();
+		ManualResetEventSlim reply = new ManualResetEventSlim();
+		GameConfig.URL_Rank[0] = SlowUrl(reply, "<root><info><userInfo><userId>10003</userId><userNick>玩家3</userNick><userData>99999</userData><userRank>1</userRank></userInfo></info></root>");
+		RankStore.CoinRankList.Clear();
+		UIFrmPaiHang frm = UIManage.Self.GetFrm<UIFrmPaiHang>();
+		frm.Show();                                // 金币榜下载得慢
+		Click(frm, "btnLadouRank");
+		PaiHangItem[] rows = Field<PaiHangItem[]>(frm, "myPaiHangItem");
+		Until(() => Row(rows[0]) == "1 玩家1 10000");
+		reply.Set();
+		Until(() => RankStore.CoinRankList.Count == 1);
+		Engine.Tick(0.1f);
+		Assert.Equal("1 玩家1 10000", Row(rows[0]));
+		Assert.Equal("1", Field<UILabel>(frm, "myrank").text);
 	}
 }
 

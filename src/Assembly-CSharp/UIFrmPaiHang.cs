@@ -146,8 +146,13 @@ public class UIFrmPaiHang : UIFrmBase
 					myRank[ranktype] = auser.Rank;
 				}
 			}
-			FirstShow(ranktype);
+			// 只显示当前选中的排行 (切换页后先前页的下载才返回时不显示)
+			if (ranktype == btncount)
+			{
+				FirstShow(ranktype);
+			}
 		}
+		wwwrank.Dispose();
 	}
 
 	public void BtnDrag()

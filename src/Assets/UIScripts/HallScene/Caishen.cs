@@ -172,18 +172,19 @@ public class Caishen : UIFrmBase
 
         WWW www = new WWW(GameConfig.URL_MoneyCost, form);
         int maxWait = 10;
-        while (maxWait > 0 && www == null)
+        while (maxWait > 0 && !www.isDone)
         {
             yield return new WaitForSeconds(1.0f);
             maxWait--;
         }
         // 超时或者网络错误: 网络不稳定，请重试。
-        if (maxWait < 1 || www.error != null)
+        if (!www.isDone || www.error != null)
         {
             if (event_CaishenCallback != null)
             {
                 event_CaishenCallback(3, ConstString.Constring.strMissConnaction);
             }
+            www.Dispose();
             yield break;
         }
         yield return www;
@@ -199,6 +200,7 @@ public class Caishen : UIFrmBase
         {
             UIManage.Self.GetFrm<UIFrmGirlTips>().Show(2, ConstString.Constring.strMissConnaction, 1);
         }
+        www.Dispose();
     }
 
     protected void ResponseCaishen(string json)

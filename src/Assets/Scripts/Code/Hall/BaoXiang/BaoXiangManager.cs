@@ -201,6 +201,11 @@ public class BaoXiangManager
 		}
 		isReqUserJd = true;
 		BaoXiangBoxInfo boxInfo = getBoxInfoCurRoom();
+		if (boxInfo == null)
+		{
+			isReqUserJd = false; // 当前房间没有宝箱
+			return;
+		}
 		Dictionary<string, string> data = new Dictionary<string, string> {
 			{ "boxid", boxInfo.id.ToString() },
 		};
@@ -244,6 +249,11 @@ public class BaoXiangManager
 		}
 		isReqBoxPrize = true;
 		BaoXiangBoxInfo boxInfo = getBoxInfoCurRoom();
+		if (boxInfo == null)
+		{
+			isReqBoxPrize = false; // 当前房间没有宝箱
+			return;
+		}
 		Dictionary<string, string> data = new Dictionary<string, string> {
 			{ "boxid", boxInfo.id.ToString() },
 		};
@@ -290,6 +300,11 @@ public class BaoXiangManager
 		}
 		isReqGetReward = true;
 		BaoXiangBoxInfo boxInfo = getBoxInfoCurRoom();
+		if (boxInfo == null)
+		{
+			isReqGetReward = false; // 当前房间没有宝箱
+			return;
+		}
 		Dictionary<string, string> data = new Dictionary<string, string> {
 			{ "boxid", boxInfo.id.ToString() },
 		};

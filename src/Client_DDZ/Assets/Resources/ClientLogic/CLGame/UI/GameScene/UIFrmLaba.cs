@@ -46,7 +46,7 @@ public class UIFrmLaba : UIFrmBase
                 keypos[0].localPosition = new Vector3(-140, -35, 0);
                 keypos[1].localPosition = new Vector3(-140, 0, 0);
                 keypos[2].localPosition = new Vector3(-140 - lbMsg.width, 0, 0);
-                float tm = lbName.width * AniTime;
+                float tm = lbMsg.width * AniTime;
                 if (objSelf.activeSelf)
                 {
                     StartCoroutine(playAni(tm));
@@ -59,7 +59,7 @@ public class UIFrmLaba : UIFrmBase
                 keypos[0].localPosition = new Vector3(-140, -35, 0);
                 keypos[1].localPosition = new Vector3(-140, 0, 0);
                 keypos[2].localPosition = new Vector3(-140 - lbMsg.width, 0, 0);
-                float tm = lbName.width * AniTime;
+                float tm = lbMsg.width * AniTime;
                 if (objSelf.activeSelf)
                 {
                     StartCoroutine(playAni(tm));
@@ -130,9 +130,9 @@ public class UIFrmLaba : UIFrmBase
     }
 	void onfinish()
 	{
+        bAni = false;
 		ShowMsg();
         twAni.RemoveOnFinished(currOver);
-        bAni = false;
 	}
 	public void TestBtnClick()
 	{
@@ -187,7 +187,7 @@ public class NoticeItem
     {
         Itemlist = val.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		//保存发送时间
-		strTime=System.DateTime.Now.ToString("hh:mm");
+		strTime=System.DateTime.Now.ToString("HH:mm");
 		//插入列表
 		NoticeList.Insert (0, this);
     }
