@@ -63,6 +63,13 @@ public class ProfileTests : Hall
 	{
 		UIFrmPlayerinfo info = Profile();
 		UIFrmEditNick frm = Edit<UIFrmEditNick>(info, "sm_btn1_click");
+		string url = GameConfig.URL_Randomnick;
+		HallUrl("URL_Randomnick", "http://127.0.0.1:8800/none");   // 取随机昵称失败: 等待提示收起
+		Click(frm, "sm_Rdm_click");
+		Assert.True(Shown<UIFrmTips>());
+		Until(() => !Shown<UIFrmTips>(), 5);
+		Assert.Equal("", Field<UIInput>(frm, "txtNick").value);
+		HallUrl("URL_Randomnick", url);
 		Type(frm, "txtNick", "  ");
 		Click(frm, "sm_OK_click");
 		Assert.True(Shown<UIFrmEditNick>());
@@ -126,6 +133,11 @@ public class ProfileTests : Hall
 		Click(sign, "sm_OK_click");
 		Until(() => Field<UIInput>(info, "lbSigntxt").value == "天天开心");
 		Assert.Equal("天天开心", Me.Autograph);
+		Edit<UIFrmEditSignTxt>(info, "sm_btn3_click");   // 没有输入就确定: 签名不变
+		Click(sign, "sm_OK_click");
+		Engine.RunUntil(() => false, 1);
+		Assert.Equal("天天开心", Me.Autograph);
+		Assert.Equal("天天开心", Field<UIInput>(info, "lbSigntxt").value);
 		UIFrmEditUser user = Edit<UIFrmEditUser>(info, "sm_btn4_click");
 		Type(user, "txtUname", "newname");
 		Click(user, "sm_ok_click");

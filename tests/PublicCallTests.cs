@@ -204,6 +204,7 @@ public class PublicCallTests : Hall
 		Award.mon = UIManage.Self;          // 兑奖界面 (已删去) 打开时设置
 		Award.dh_myinfo = new dh_userInfo();
 		Award.IsLoadXml = false;
+		HallUrl("UrlGetPrizeInfo", new[] { GameConfig.UrlGetPrizeInfo[0] });   // 目录只有一个地址
 		UIManage.Self.StartCoroutine(Award.askAwardXml());
 		Until(() => Award.IsLoadXml);
 		Assert.Equal(new[] { 1, 3 }, Award.awardCurrAwardArr[0].Select(a => a.awardID));

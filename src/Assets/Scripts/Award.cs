@@ -47,9 +47,9 @@ public static class Award
 
 		//尝试加载新文件
 		WWW www = null;
-		while (urlidx < GameConfig.UrlGetPrizeInfo.Length - 1)
+		while (urlidx < GameConfig.UrlGetPrizeInfo.Length)
 		{
-			www = new WWW(GameConfig.UrlGetPrizeInfo[urlidx] + MessageLogic.MyGameInfo.sp + ".xml");
+			www = new WWW(GameConfig.UrlGetPrizeInfo[index[urlidx]] + MessageLogic.MyGameInfo.sp + ".xml");
 			urlidx++;
 
 			yield return www;

@@ -76,6 +76,7 @@ public class UIFrmEditNick : UIFrmBase
 
         WWW www = new WWW(GameConfig.URL_Randomnick, form);
         yield return www;
+        UIManage.Self.GetFrm<UIFrmTips>().Hide();
         if (www.error == null)
         {
             if (!www.text.Equals(string.Empty))
@@ -93,7 +94,6 @@ public class UIFrmEditNick : UIFrmBase
     //{"ret":["筷子姐好","玉头不中用"],"totalnum":1000}
     private void getnicks(string json)
     {
-        UIManage.Self.GetFrm<UIFrmTips>().Hide();
         nickitems item = null;
         try
         {

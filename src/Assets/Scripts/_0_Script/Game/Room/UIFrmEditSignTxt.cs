@@ -15,7 +15,7 @@ public class UIFrmEditSignTxt : UIFrmBase
     public void sm_OK_click()
     {
         string surl = txtSignTxt.value.Trim();
-        if (!Desk.Players[0].Autograph.Trim().Equals(surl))
+        if (surl != string.Empty && !Desk.Players[0].Autograph.Trim().Equals(surl))
         {
             UIManage.Self.ChangeUserInfo(6, txtSignTxt.value);
         }
