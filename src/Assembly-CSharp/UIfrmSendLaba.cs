@@ -14,6 +14,7 @@ public class UIfrmSendLaba : UIFrmBase
 		if (Desk.Players[0].Bag.FindItem(1) != null)
 		{
 			lblabaNum.text = string.Format(ConstString.Constring.strNiYou, Desk.Players[0].Bag.FindItem(1).Count.ToString());
+			MessageLogic.event_DecodeMsg_2_74 -= MessageLogic_event_DecodeMsg_2_74;
 			MessageLogic.event_DecodeMsg_2_74 += MessageLogic_event_DecodeMsg_2_74;
 		}
 		else
@@ -35,7 +36,7 @@ public class UIfrmSendLaba : UIFrmBase
 	public void btnSendLaba()
 	{
 		Player player = Desk.Players[0];
-		if (inputLaba.value != string.Empty)
+		if (inputLaba.value.Trim() != string.Empty)
 		{
 			ItemSrc itemSrc = Desk.Players[0].Bag.FindItem(1);
 			if (itemSrc != null && itemSrc.Count > 0)

@@ -126,16 +126,15 @@ public class UIFrmpay_finish : UIFrmBase
 	{
 		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass(HallConfig.packageName))
 		{
-			if (androidJavaClass.GetRawClass().ToInt32() == 0)
+			if (androidJavaClass.GetRawClass().ToInt32() != 0)
 			{
-				return;
-			}
-			try
-			{
-				androidJavaClass.CallStatic("cancelCard_View");
-			}
-			catch (Exception)
-			{
+				try
+				{
+					androidJavaClass.CallStatic("cancelCard_View");
+				}
+				catch (Exception)
+				{
+				}
 			}
 		}
 		contxt = string.Empty;

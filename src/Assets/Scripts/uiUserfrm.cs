@@ -60,6 +60,12 @@ public class uiUserfrm : MonoBehaviour {
 		Hide();
 	}
 
+	private void OnDestroy()
+	{
+		OperWWW.Self.event_mychatoper -= Self_event_mychatoper;
+		MessageLogic.event_DecodeMsg_3_7 -= MessageLogic_event_DecodeMsg_3_7;
+	}
+
 	/// <summary>
 	/// 请求看别人的信息返回
 	/// </summary>

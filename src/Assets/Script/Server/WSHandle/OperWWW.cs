@@ -900,7 +900,7 @@ if(t.Srcid==5)
             txtFileStream.Dispose();
             File.Delete(txtPath);
 
-            for (int i = 0; i < jsondata.sendlist.Count; i++)
+            for (int i = jsondata.sendlist.Count - 1; i >= 0; i--)
             {
                 if (GetDel(jsondata.sendlist[i].sendt, 7))
                 {
@@ -1006,7 +1006,7 @@ if(t.Srcid==5)
             //每次显示7天内的聊天记录
             if (jsondata.msgs != null)
             {
-                for (int i = 0; i < jsondata.msgs.Count; i++)
+                for (int i = jsondata.msgs.Count - 1; i >= 0; i--)
                 {
                     if (GetDel(jsondata.msgs[i].stime, 7))
                     {

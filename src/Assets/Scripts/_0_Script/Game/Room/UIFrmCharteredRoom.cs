@@ -91,6 +91,13 @@ public class UIFrmCharteredRoom : UIFrmBase
             InptDijins[i].value = DiJing[i].ToString();
             lbDescs[i].text = Room.RoomList[i].roomDesc1;
         }
+        //房间不足三个时, 没有房间的位置不能点
+        for (int i = len; i < RoomNum; ++i)
+        {
+            SetbtnCreateState(i, false);
+            btnAdds[i].enabled = false;
+            btnSubs[i].enabled = false;
+        }
         lbTip[0].text = Constring.strBaoFangTip1 + "\n" + Constring.strBaoFangTip2;
 
         transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);

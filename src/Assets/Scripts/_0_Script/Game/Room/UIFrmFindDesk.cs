@@ -70,6 +70,7 @@ public class UIFrmFindDesk : UIFrmBase
         RoomType roomtype = Room.GetRoomTypeByRoomIndex(mRoomIndex);
         if (Room.checkCanEnterRoom(Desk.Players[0], roomtype))
         {
+            MessageLogic.event_Desk -= MessageLogic_event_Desk;
             MessageLogic.event_Desk += MessageLogic_event_Desk;
             UIManage.Self.EnterRoom(roomtype, 0, mPwd);
         }

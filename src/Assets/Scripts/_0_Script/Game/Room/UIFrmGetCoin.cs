@@ -60,6 +60,7 @@ public class UIFrmGetCoin : UIFrmBase
 
     private void clear()
     {
+        StopAllCoroutines();
         foreach (UISprite item in coinArr)
         {
             item.gameObject.SetActive(false);
