@@ -27,10 +27,14 @@ public class StartTests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// 账号文件里存的是密码的 md5 (不是明文), 下次启动用它照样登录
 	[Fact]
 	public void SavedAccountIsOfferedAtNextStart()
 	{
 		Login();
+		string saved = File.ReadAllText(GameConfig.AccountDataPath);
+		Assert.DoesNotContain("\"123456\"", saved);
+		Assert.Contains("\"pwd\":\"" + MessageData.PwdMd5("123456") + "\"", saved);
 		MessageLogic.instance.OnClearGameInfo();
 		Engine.Reset();
 		DropDestroyedHandlers();

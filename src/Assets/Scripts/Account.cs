@@ -135,7 +135,7 @@ public class Account
 			_account.lasttime = (int)GameSDK.GetCurrTime();
 			_account.gameid = GameConfig.GameId;
 			_account.nick = myinfo.nick;
-			_account.pwd = myinfo.pwd;
+			_account.pwd = myinfo.pwd.Length == 32 ? myinfo.pwd : MessageData.PwdMd5(myinfo.pwd);	//只存 32 位 md5 (登录照样可用), 不存明文
 			_account.head = myinfo.head;
 			_account.uid = myinfo.uid;
 			_account.sp = myinfo.sp;

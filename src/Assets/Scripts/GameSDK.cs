@@ -45,7 +45,7 @@ public static class GameSDK
     public static void SavePlayerInfo(int gameId, string userid, string pwd, int sp)
     {
         PlayerPrefs.SetString(Plugins.PLAYER_UID_ + gameId, userid);
-        PlayerPrefs.SetString(Plugins.PLAYER_PWD_ + gameId, pwd);
+        PlayerPrefs.SetString(Plugins.PLAYER_PWD_ + gameId, pwd.Length == 32 ? pwd : MessageData.PwdMd5(pwd));   // 存 md5, 不存明文
         PlayerPrefs.SetInt(Plugins.PLAYER_SP_ + gameId, sp);
         PlayerPrefs.Save();
     }

@@ -453,7 +453,7 @@ public class Regest
 					acc = MessageLogic.AccountList.GetAccountInfoByUid(uid);
 					if(acc != null)
 					{
-						acc.pwd = editvalsrc;
+						acc.pwd = editval;	//账号文件只存 md5
 						Account.SaveAccountList(GameConfig.AccountDataPath, MessageLogic.AccountList, null);
 					}
 					break;
