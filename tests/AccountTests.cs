@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,23 @@ public class AccountTests : Hall
 		Assert.Equal(a.Uid, Desk.Players[0].Uid);
 		Assert.Equal("newbie", MessageLogic.AccountList.AccountList[0].userid);
 		Assert.Empty(Engine.Errors);
+	}
+
+	// 注册服务器的回复不是 JSON: 注册 (界面上) 和自动注册都回调失败, 不干等
+	[Fact]
+	public void RegistrationReplyNotJsonFailsInsteadOfWaiting()
+	{
+		UIFrmLoginReg frm = OpenReg();
+		HallURL url = (HallURL)typeof(GameConfig).GetField("hallURL", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		url.URL_AUTOREGEST_INFO = url.URL_CheckVer[0];       // 回一段 XML
+		Reg(frm, "newbie", "abc123", "abc123");
+		Until(() => Field<UIInput>(frm, "txtPwd").value == string.Empty);
+		int auto = -1;
+		Regest.Auto_Regest(MessageLogic.instance, (t, r, u, p, sp, str) => auto = r);
+		Until(() => auto != -1);
+		Assert.Equal(1000, auto);
+		Assert.Equal(3, Store.Accounts.Count);
+		Assert.NotEqual(3, MessageLogic.m_LoginState);
 	}
 
 	[Fact]

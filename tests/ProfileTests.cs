@@ -178,6 +178,12 @@ public class ProfileTests : Hall
 		Texture2D again = null;
 		Assert.NotNull(GameWWW.GetHeadImg("10002_1", 10002, (ret, tex, uid) => again = tex));
 		Assert.Equal(got.width, again.width);
+		// 同一头像还在下载时又有人要: 两个调用者都拿到
+		Texture2D first = null, second = null;
+		Assert.Null(GameWWW.GetHeadImg("10003_1", 10003, (ret, tex, uid) => first = tex));
+		Assert.Null(GameWWW.GetHeadImg("10003_1", 10003, (ret, tex, uid) => second = tex));
+		Until(() => first != null && second != null);
+		Assert.Same(first, second);
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -139,6 +139,33 @@ public class PublicCallTests : Hall
 		Assert.Equal(5, Count(1));
 		Assert.Equal(coin, Me.m_Coin0);
 		Assert.Empty(Engine.Errors);
+		// 网络失败: 回调照样收到失败
+		WebServer.Stop();
+		GameWWW.SetTaskInfo(Me.Uid, Me.pwdMd5, Me.sp, 3, 2, null, (r, msg, id, st) => res.Add(r + "," + id + "," + st));
+		Until(() => res.Count == 3);
+		Assert.Equal("1000,0,0", res[2]);
+		WebServer.Start(StandInServers.WebPort);
+	}
+
+	// 修改性别头像 / 账号 (Regest): 服务器拒绝或网络失败时回调失败, 不报成功
+	[Fact]
+	public void SexHeadAndAccountEditsReportRefusalAndNetworkFailure()
+	{
+		WaitLoginChoice();
+		List<int> res = new List<int>();
+		RegistResult cb = (t, r, u, p, sp, str) => res.Add(r);
+		MessageLogic.instance.StartCoroutine(Regest.IESetSexAndHead("test1", 1, 1, 3, "", "", cb));
+		Until(() => res.Count == 1);
+		Assert.Equal(0, res[0]);
+		Assert.Equal(3, Acc.TouX);
+		MessageLogic.instance.StartCoroutine(Regest.IESetSexAndHead("nobody", 1, 1, 3, "", "", cb));
+		Until(() => res.Count == 2);
+		Assert.NotEqual(0, res[1]);
+		WebServer.Stop();
+		MessageLogic.instance.StartCoroutine(Regest.IESetPlayerInfo("10001", "newname", 1, 1, 3, "", "", cb));
+		Until(() => res.Count == 3);
+		Assert.Equal(1000, res[2]);
+		WebServer.Start(StandInServers.WebPort);
 	}
 
 	[Fact]

@@ -89,7 +89,10 @@ internal class HttpHelper
       for (int index1 = 0; index1 < TryCount; ++index1)
       {
         if (index1 != state && www[index1] != null)
+        {
+          www[index1].Dispose();
           www[index1] = (WWW) null;
+        }
       }
       if (Callback == null)
         yield break;
@@ -98,7 +101,11 @@ internal class HttpHelper
     else
     {
       for (int index1 = 0; index1 < TryCount; ++index1)
+      {
+        if (www[index1] != null)
+          www[index1].Dispose();
         www[index1] = (WWW) null;
+      }
       if (Callback == null)
         yield break;
       Callback(1, curr_time, Time.time, delayTime, (WWW) null, msg, args);

@@ -241,6 +241,8 @@ public class Regest
 		
 		WWW www = new WWW (GameConfig.REG_UPDATE_URL, form);
 		yield return www;
+		try { result = www.error == null ? JsonMapper.ToObject<Json_RegiestReg_Type>(www.text.Trim()).Retint : 1000; }
+		catch (Exception) { result = 1000; }
 		callBack(Reg_Type.REG_EMAIL, result, userid,pwd,sp,string.Empty);
 	}
 
@@ -259,6 +261,8 @@ public class Regest
 		
 		WWW www = new WWW (GameConfig.REG_UPDATE_URL, form);
 		yield return www;
+		try { result = www.error == null ? JsonMapper.ToObject<Json_RegiestReg_Type>(www.text.Trim()).Retint : 1000; }
+		catch (Exception) { result = 1000; }
 		callBack(Reg_Type.REG_EMAIL, result, Newuserid,pwd,sp,string.Empty);
 	}
 
@@ -284,7 +288,7 @@ public class Regest
 		if(www.error == null)
 		{
 			text = www.text;
-			autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text);
+			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
 			if(autoinfo != null)
 			{
 				mono.StartCoroutine(IERegistUser(Reg_Type.REG_EMAIL, autoinfo.uid, autoinfo.pwd, autoinfo.nick, autoinfo.Spint, autoinfo.Sexint, autoinfo.Headint, "0", RegCallBack));
@@ -320,7 +324,7 @@ public class Regest
 		if(www.error == null)
 		{
 			text = www.text;
-			autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text);
+			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
 			if(autoinfo != null)
 			{
 				autoinfo.uid = uname;
@@ -528,7 +532,7 @@ public class Regest
 			return 2;
 		}
 		
-		string pattern = @"\w{6,20}";
+		string pattern = @"^\w{6,20}$";
 		Regex reg = new Regex(pattern);
 		if(reg.IsMatch(pwd))
 		{

@@ -16,6 +16,7 @@ public delegate void GetPrizeCallback(int result, string msg, int prizetype, int
 public static class GameWWW
 {
   public static Dictionary<string, int> MapHeadUrl = new Dictionary<string, int> ();
+  static Dictionary<string, DownHeadImgArg> MapHeadArg = new Dictionary<string, DownHeadImgArg>();   // 正在下载的头像: 后来的调用者也挂在它的回调上
 
   /// <summary>
   /// 异步请求
@@ -146,6 +147,7 @@ public static class GameWWW
     harg.obj = arg;
     harg.localPath = localpath;
     harg.callback = callback;
+    MapHeadArg[url] = harg;
 
     DownLoad(url, null, harg, GetHeadTextureCallbakc);
 
@@ -162,6 +164,7 @@ public static class GameWWW
     else
     {
       MapHeadUrl.Remove(www.url);
+      MapHeadArg.Remove(www.url);
     }
     if (www != null && www.error == null && www.texture != null) {
       if (www.texture.width >= 10 || www.texture.height >= 10) {
@@ -192,6 +195,7 @@ public static class GameWWW
     string pictruepath = GameConfig.HeadDataPath + imgname;
     if (MapHeadUrl.ContainsKey(url)) {
       MapHeadUrl[url]++;
+      MapHeadArg[url].callback += callback;
       return null;
     } else {
       MapHeadUrl.Add(url, 1);
@@ -230,7 +234,8 @@ public static class GameWWW
 
     Debug.Log(www.text);
     if (www.error == null) {
-      Json_UploadHead_Type ret = JsonMapper.ToObject<Json_UploadHead_Type>(www.text.Trim());
+      Json_UploadHead_Type ret;
+      try { ret = JsonMapper.ToObject<Json_UploadHead_Type>(www.text.Trim()); } catch (Exception) { ret = new Json_UploadHead_Type(); ret.regInt = 1000; }
       if (ret.regInt == 0) {
         // 头像上传成功
         Desk.Players[0].Newhead = ret.picName;
@@ -263,7 +268,8 @@ public static class GameWWW
   private static void UpLoadFileCallBack(int result, float btime, float etime, float delaytime, WWW www, object arg)
   {
     if (result == 0 && www.error == null) {
-      Json_UploadFile_Type ret = JsonMapper.ToObject<Json_UploadFile_Type>(www.text.Trim());
+      Json_UploadFile_Type ret;
+      try { ret = JsonMapper.ToObject<Json_UploadFile_Type>(www.text.Trim()); } catch (Exception) { ret = new Json_UploadFile_Type(); ret.regInt = 1000; }
       Debug.Log(ret.name);
       if (arg != null) {
         ResultCallback callback = (ResultCallback)arg;
@@ -288,7 +294,8 @@ public static class GameWWW
 
     Debug.Log(www.text);
     if (www.error == null) {
-      Json_UploadFile_Type ret = JsonMapper.ToObject<Json_UploadFile_Type>(www.text.Trim());
+      Json_UploadFile_Type ret;
+      try { ret = JsonMapper.ToObject<Json_UploadFile_Type>(www.text.Trim()); } catch (Exception) { ret = new Json_UploadFile_Type(); ret.regInt = 1000; }
       Debug.Log(ret.name);
       if (null != callback) {
         callback(ret.regInt, ret.name);
@@ -411,7 +418,7 @@ public static class GameWWW
     if (ooo.callback != null) {
       TaskCallback callback = (TaskCallback)ooo.callback;
       if (callback != null) {
-        callback(ret.retint, ret.msg, int.Parse(ret.arr7), int.Parse(ret.arr8));
+        callback(ret.retint, ret.msg, JsonRet.ToInt(ret.arr7, 0), JsonRet.ToInt(ret.arr8, 0));
       }
     }
   }
@@ -518,7 +525,7 @@ public static class GameWWW
       GetPrizeCallback callback = (GetPrizeCallback)ooo.callback;
       if (callback != null) {
         if (ret.arr8 != string.Empty)
-          callback(ret.retint, ret.msg, int.Parse(ret.arr7), int.Parse(ret.arr8));
+          callback(ret.retint, ret.msg, JsonRet.ToInt(ret.arr7, 0), JsonRet.ToInt(ret.arr8, 0));
       }
     }
   }
@@ -629,6 +636,7 @@ public static class GameWWW
       for (int i = 0; i < TryCount; i++) {
         if (i != state) {
           if (www[i] != null) {
+            www[i].Dispose();
             www[i] = null;
           }
         }
@@ -638,6 +646,8 @@ public static class GameWWW
       }
     } else {
       for (int i = 0; i < TryCount; i++) {
+        if (www[i] != null)
+          www[i].Dispose();
         www[i] = null;
       }
       if (Callback != null) {
