@@ -31,17 +31,17 @@ public class cirularqueue
 	}
 
 
-	// 获得空间大小//
+	// 获得空间大小// (留一个空位区分满和空, 最多存 MaxSize - 1)
 	public int GetFreeDateNum()
 	{
 		if (IsFull())
 			return 0;
 		else if (IsEmpty())
-			return MaxSize;
+			return MaxSize - 1;
 		else if (rear > front)
-			return MaxSize - (rear - front);
+			return MaxSize - 1 - (rear - front);
 		else
-			return front - rear;
+			return front - rear - 1;
 
 	}
 
@@ -49,7 +49,7 @@ public class cirularqueue
 	//获得数据大小	//
 	public int GetUseDateNum()
 	{
-		return MaxSize - GetFreeDateNum();
+		return MaxSize - 1 - GetFreeDateNum();
 	}
 
 	// 入队列 

@@ -119,8 +119,8 @@ public class MessageData
             MessageOrder = BitConverter.ToUInt16(data, 4);
             MessageCmd = BitConverter.ToUInt16(data, 6);
             MessageSCmd = BitConverter.ToUInt16(data, 8);
-            MessageUid = BitConverter.ToUInt16(data, 10);
-            MessageToken = BitConverter.ToUInt16(data, 14);
+            MessageUid = BitConverter.ToInt32(data, 10);
+            MessageToken = BitConverter.ToInt32(data, 14);
             MessageCheck = data[18];
             MessageEnd = data[19];
             if (!CheckMessageHead())
@@ -141,11 +141,11 @@ public class MessageData
 
     public bool MessageHead2Byte(byte[] data, int dataIndex)
     {
-        if (data.Length < HeadSize)
+        if (data.Length < dataIndex + HeadSize)
         {
             return false;
         }
-        int i = 0;
+        int i = dataIndex;
         data[i] = HeadPad;
         i++;
         data[i] = MessageFree;
@@ -496,7 +496,7 @@ public class MessageData
     {
         if (ReadIndex + len <= MessageSize)
         {
-            date = BitConverter.ToString(MessageValue, ReadIndex);
+            date = System.Text.Encoding.UTF8.GetString(MessageValue, ReadIndex, len);
             ReadIndex = (ushort)(ReadIndex + len);
             return len;
         }

@@ -153,6 +153,7 @@ public class clientSocket : TcpClient
 				NetStream = GetStream();
 				AsyncRead(this);
 			}
+			onConnected(this);
 		}
 		catch (SocketException e)
 		{
@@ -175,11 +176,10 @@ public class clientSocket : TcpClient
 		Thread.Sleep(ConnectTimeOut);
 		if(Socket!=null){
 			if(!Socket.Connected){
-				if(Socket.finishState == 0){
-					Socket.finishState = 1;
+				if(Interlocked.CompareExchange(ref Socket.finishState, 1, 0) == 0){
 					onConnected(Socket);
-					Socket.EndConnect(Result);
-					Socket.Close();
+					Socket.Close();	//关闭即取消还没完成的连接, 连接回调随即到来
+					try { Socket.EndConnect(Result); } catch (Exception) { }
 				}
 				
 
@@ -247,12 +247,11 @@ public class clientSocket : TcpClient
 	private  void AsyncConnect(IAsyncResult ias)
 	{
 		clientSocket m_sock = (clientSocket)ias.AsyncState;
-		if(m_sock.finishState == 1){
-			m_sock.EndConnect(ias);
+		if(Interlocked.CompareExchange(ref m_sock.finishState, 1, 0) == 1){	//超时线程已处理过
+			try { m_sock.EndConnect(ias); } catch (Exception) { }
 			m_sock.Close();
 			return ;
 		}
-		m_sock.finishState = 1;
 		try
 		{
 			m_sock.EndConnect(ias);

@@ -2084,7 +2084,7 @@ public class MessageLogic : MonoBehaviour
         pos += 1;
         msg.MessageValue[pos] = range;
         pos += 1;
-        msg.MessageValue[pos] = (byte)frmID;
+        GameZXMath.Int32ToBytes(frmID, msg.MessageValue, pos);
         pos += 4;
         msg.MessageValue[pos] = 0;
         pos += 4;
@@ -2092,7 +2092,7 @@ public class MessageLogic : MonoBehaviour
         pos += 4;
         msg.MessageValue[pos] = 0;
         pos += 4;
-        ushort strLen = (ushort)(str.Length);
+        ushort strLen = (ushort)(Encoding.UTF8.GetByteCount(str));
         GameZXMath.Ushort16ToBytes((ushort)(strLen + 1), msg.MessageValue, pos);
         pos += 4;
         msg.MessageValue[pos] = Desk.Players[0].Siteid;
@@ -2156,6 +2156,7 @@ public class MessageLogic : MonoBehaviour
         if (ret == 1 || ret == 2)
         {
             PTask task;
+            player.Task.TaskList.Clear();   //再次登录(被踢或重登)时不重复加入
             for (int i = 0; i < GameConfig.TaskConfig.TaskList1.Count; i++)
             {
                 task = new PTask();

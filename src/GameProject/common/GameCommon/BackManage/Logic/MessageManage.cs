@@ -9,6 +9,7 @@ public static class MessageManage
     public static event Event_Socket_Close event_Socket_Close;
 
     static clientSocket mSocket;
+    static readonly object mLock = new object();   // mSocket 在主线程和 IO 线程(异步连接换地址)都会改
     static int mUid;
     static int mToken;
 
@@ -88,16 +89,19 @@ public static class MessageManage
     static void AsyncConnect(List<string> ips, int i, int port, int socketIndex, clientSocket.CallBack_Socket_ConnectResult cb)
     {
         clientSocket socket = new clientSocket(ips[i], port, socketIndex);
-        mSocket = socket;
+        lock (mLock) mSocket = socket;
         socket.ConnectFinish += delegate (clientSocket s, bool connected)
         {
-            if (!connected && i + 1 < ips.Count)
+            lock (mLock)
             {
-                AsyncConnect(ips, i + 1, port, socketIndex, cb);
-            }
-            else
-            {
-                cb(s, connected);
+                if (!connected && i + 1 < ips.Count && mSocket == s)    // 已被关闭(或另开了连接)就不再连下一个地址
+                {
+                    AsyncConnect(ips, i + 1, port, socketIndex, cb);
+                }
+                else
+                {
+                    cb(s, connected);
+                }
             }
         };
         socket.SockAsyncConnect();
@@ -115,12 +119,16 @@ public static class MessageManage
 
     public static void CloseSocket()
     {
-        if (mSocket == null)
+        clientSocket socket;
+        lock (mLock)
+        {
+            socket = mSocket;
+            mSocket = null;
+        }
+        if (socket == null)
         {
             return;
         }
-        clientSocket socket = mSocket;
-        mSocket = null;
         socket.DisConnect();
         if (event_Socket_Close != null)
         {
