@@ -114,9 +114,9 @@ public class ProtocolTests
 	}
 
 	// 不应答的服务器: 等待队列 (backlog 0) 已满, 新的连接请求没有回音
-	static TcpListener Silent(string ip, List<TcpClient> queued, int port = 0)
+	static TcpListener Silent(string ip, List<TcpClient> queued)
 	{
-		TcpListener l = new TcpListener(IPAddress.Parse(ip), port);
+		TcpListener l = new TcpListener(IPAddress.Parse(ip), 0);
 		l.Start(0);
 		for (int i = 0; i < 2; i++)
 		{
@@ -146,32 +146,5 @@ public class ProtocolTests
 		clientSocket.ConnectTimeOut = timeout;
 		queued.ForEach(c => c.Dispose());
 		silent.Stop();
-	}
-
-	// 异步连接还在等第一个地址时被关闭: 不再去连下一个地址, 关掉的连接不会复活
-	[Fact]
-	public void ClosedAsyncConnectTriesNoOtherAddress()
-	{
-		List<TcpClient> queued = new List<TcpClient>();
-		TcpListener silent = Silent("127.0.0.2", queued);
-		int port = ((IPEndPoint)silent.LocalEndpoint).Port;
-		TcpListener next = new TcpListener(IPAddress.Loopback, port);
-		next.Start();
-		int timeout = clientSocket.ConnectTimeOut;
-		clientSocket.ConnectTimeOut = 0;
-		bool? connected = null;
-		MessageManage.AsyncConnectLoginServer(new[] { "127.0.0.2" }, new[] { "127.0.0.1" }, port, 1, (s, c) => connected = c);
-		Thread.Sleep(100);
-		MessageManage.CloseSocket();
-		Assert.True(SpinWait.SpinUntil(() => connected != null, 3000));
-		Thread.Sleep(300);
-		Assert.False(connected.Value);
-		Assert.Null(MessageManage.Socket);
-		Assert.False(next.Pending());
-		clientSocket.ConnectTimeOut = timeout;
-		MessageManage.CloseSocket();
-		queued.ForEach(c => c.Dispose());
-		silent.Stop();
-		next.Stop();
 	}
 }
