@@ -76,6 +76,14 @@ public abstract class Hall : IDisposable
 		Assert.True(Engine.RunUntil(cond, seconds), "timed out; login state " + MessageLogic.m_LoginState + "; errors: " + string.Join(" | ", Engine.Errors.Select(e => e.Message)));
 	}
 
+	// 游戏服务器发给 test1 的一条消息, 内容和顺序由测试给出 (代用服务器不这样发的)
+	protected static void FromServer(int cmd, int scmd, Action<MessageData> body)
+	{
+		MessageData m = GameServer.Msg(cmd, scmd);
+		body(m);
+		lock (Store.Lock) GameServer.Conns.First(c => c.IsGame && c.Acc != null && c.Acc.Uid == 10001).Send(m);
+	}
+
 	protected static T Form<T>() where T : Component { return Engine.FindAll<T>().FirstOrDefault(); }
 
 	protected static bool Shown<T>() where T : UIFrmBase

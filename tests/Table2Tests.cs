@@ -75,6 +75,48 @@ public class Table2Tests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// T5 亮牌只列出对家(索引2)的手牌; 算分不按座位号的顺序 (对家, 我, 下家), 对家得分0
+	[Fact]
+	public void T5_RevealOfOneSeatAndSettlementOutOfSeatOrderWithAZeroScore()
+	{
+		SitAndDeal(Wall(new byte[] { 1, 1, 2, 2, 3, 3, 5, 5, 7, 7, 8, 8, 9 }, 9));
+		byte[] hand2 = { 11, 11, 12, 13, 14, 15, 16, 17, 18, 19, 31, 31, 31 };
+		FromServer(4, 49, m =>
+		{
+			m.WriteDate((byte)1); m.WriteDate(Desk.Players[2].Siteid); m.WriteDate((byte)0);     // 碰: 一家, 没有
+			m.WriteDate((byte)0);                                                              // 牌墙
+			m.WriteDate((byte)1); m.WriteDate(Desk.Players[2].Siteid); m.WriteDate((byte)0);     // 手牌: 一家
+			m.WriteDate((byte)hand2.Length);
+			foreach (byte t in hand2) m.WriteDate(t);
+			m.WriteDate((byte)0);
+		});
+		Until(() => GameRun.Self.currDeskData.Hands[2].SequenceEqual(hand2));
+		FromServer(4, 50, m =>
+		{
+			m.WriteDate((byte)2); m.WriteDate((byte)0);
+			foreach (int v in new[] { 100, 1, 0, 16, 0 }) m.WriteDate(v);
+			m.WriteDate((byte)30); m.WriteDate((byte)0); m.WriteDate((byte)0);
+			m.WriteDate((byte)3);
+			foreach (int i in new[] { 2, 0, 1 })
+			{
+				long fen = new long[] { 200, -200, 0 }[i];
+				m.WriteDate(Desk.Players[i].Siteid); m.WriteDate((byte)0);
+				foreach (long v in new[] { 0, fen, 0 }) m.WriteDate(v);     // 飘分 杠分 胡分
+				m.WriteDate((byte)0);
+				foreach (long v in new[] { 0, 0, 0 }) m.WriteDate(v);
+				m.WriteDate((byte)0); m.WriteDate(fen); m.WriteDate(Desk.Players[i].m_Coin0 + fen);
+				m.WriteDate((byte)10); m.WriteDate((byte)4); m.WriteDate((byte)0); m.WriteDate((byte)0); m.WriteDate((byte)0);
+			}
+		});
+		Until(() => Form<uiFenFrm>().gameObject.activeInHierarchy);
+		Engine.Run(2f);
+		string sf = Seen();
+		Assert.Contains("玩家1\n杠分\n+200\n飘\n0\n胡分\n0\n+200", sf);
+		Assert.Contains("电脑11\n杠分\n-200\n飘\n0\n胡分\n0\n-200", sf);
+		Assert.Contains("电脑12\n杠分\n0\n飘\n0\n胡分\n0\n0", sf);
+		Assert.Empty(Engine.Errors);
+	}
+
 	// T6 我打 33, 下家摸 6 打出, 我碰: 出牌声, 按钮声, 碰的声音和特效
 	[Fact]
 	public void T6_OperationsPlayTheirSoundsAndEffects()

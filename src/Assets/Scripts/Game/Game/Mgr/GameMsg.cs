@@ -302,7 +302,7 @@ public class GameMsg : MonoBehaviour
     private void DealMsg_4_49(MessageData msg)
     {
         byte playerCount = msg.ReadByte();
-        List<byte>[] playerPengList = new List<byte>[playerCount];
+        List<byte>[] playerPengList = new List<byte>[Desk.DeskPlayerNum];   //按玩家索引, 没列出的玩家为空
         for (byte i = 0; i < playerCount; i++)
         {
             byte siteId = msg.ReadByte();
@@ -328,9 +328,9 @@ public class GameMsg : MonoBehaviour
             currPais.Add(msg.ReadByte());
         }
         byte huxiaoCount = msg.ReadByte();
-        List<byte>[] gangPai = new List<byte>[huxiaoCount];
-        List<byte>[] playerHuXiaoList = new List<byte>[huxiaoCount];
-        byte[] huxiaoGrade = new byte[huxiaoCount];
+        List<byte>[] gangPai = new List<byte>[Desk.DeskPlayerNum];
+        List<byte>[] playerHuXiaoList = new List<byte>[Desk.DeskPlayerNum];
+        byte[] huxiaoGrade = new byte[Desk.DeskPlayerNum];
         for (byte i = 0; i < huxiaoCount; i++)
         {
             byte siteId = msg.ReadByte();
@@ -380,7 +380,7 @@ public class GameMsg : MonoBehaviour
         {
             byte siteId = msg.ReadByte();
             jiabeiVal[i] = GameRun.Self.currDeskData.JiaBeiVal[i];
-            byte playerIndex = Desk.GetPlayerIndexBySiteId((byte)i);
+            byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
             lastSuanfen.userNames[playerIndex] = Desk.Players[playerIndex].Nick;
             byte piaoCount = msg.ReadByte();
             lastSuanfen.piaoCount[playerIndex] = piaoCount;

@@ -146,6 +146,8 @@ public class uiSfItem : MonoBehaviour {
         int currlen = len0 - 1;                  //当前移动的数组下标
         if (num1 != num2) {
             bPlayer = true;
+        } else {
+            lable.text = endNum.ToString();     //起止相同(得分0): 不滚动, 直接显示
         }
         float passTime = 0;
         float smoothval = 0;
