@@ -197,6 +197,22 @@ public class TableTests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// 牌桌的消息对象重新创建(如场景重新载入)后, 每条消息只处理一次 (再处理一次读到的全是0: 底金成了0)
+	[Fact]
+	public void T1_GameMsgMadeAgainHandlesEachMessageOnce()
+	{
+		Login();
+		GameObject old = GameMsg.Self.gameObject;
+		Object.Destroy(old);
+		Engine.Run(0.1f);
+		Object.Instantiate(Resources.Load("GameMsg"));
+		Assert.NotSame(old, GameMsg.Self.gameObject);
+		Sit(Wall(Tianhu, new byte[] { 14 }));
+		NoJiabeiNoPiao();
+		Assert.Equal(100, Dd.DeskDijin);
+		Assert.Empty(Engine.Errors);
+	}
+
 	// 打了一张, 程序关掉重开, 登录后回到这一局
 	[Fact]
 	public void T8_ReconnectIntoRunningHand()

@@ -20,6 +20,10 @@ public class GameMsg : MonoBehaviour
         }
         MessageLogic.event_MessageArrivaled += DealGameMsg;
     }
+    private void OnDestroy()
+    {
+        MessageLogic.event_MessageArrivaled -= DealGameMsg;
+    }
     private void DealGameMsg(MessageData msg)
     {
         if (msg.MessageCmd == 4)

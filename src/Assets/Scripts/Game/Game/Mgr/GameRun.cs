@@ -40,6 +40,11 @@ public class GameRun : MonoBehaviour
         MessageLogic.event_DecodeMsg_2_74 += OnUseItem;
     }
 
+    void OnDestroy()
+    {
+        MessageLogic.event_DecodeMsg_2_74 -= OnUseItem;
+    }
+
     // 加倍卡(道具3)用了就是这局的加倍
     void OnUseItem(int ret, int itemId, int num, int useType, int useTarget, string desc)
     {
