@@ -117,6 +117,16 @@ public class Table2Tests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// T5 胡牌界面的牌型: 七对又是幺九 = 幺九七对
+	[Fact]
+	public void T5_HuBannerSevenPairsOfOnesAndNinesIsYaoJiuQiDui()
+	{
+		GameHuRet r = new GameHuRet();
+		r.Init(0x80, 0x00800000 | 0x40000000, 0);       // 七对; 幺九, 自摸
+		Assert.Equal(new[] { "幺九七对" }, r.huname);
+		Assert.Equal(128, r.zongfanshu);
+	}
+
 	// T6 我打 33, 下家摸 6 打出, 我碰: 出牌声, 按钮声, 碰的声音和特效
 	[Fact]
 	public void T6_OperationsPlayTheirSoundsAndEffects()

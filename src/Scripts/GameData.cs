@@ -206,7 +206,7 @@ public class GameHuRet
                 jiafanshu.Add(2);
             }
         }
-        else if (is19)
+        else if (is19 && !isQinDui)     //幺九七对在七对里算
         {
             if (!isQinDui)
             {
