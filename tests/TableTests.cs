@@ -197,6 +197,26 @@ public class TableTests : Hall
 		Assert.Empty(Engine.Errors);
 	}
 
+	// 下家亮倒: 移上他的听牌提示显示, 移走就关
+	[Fact]
+	public void T4_NextPlayersTingHintClosesOnMouseOut()
+	{
+		Play(Wall(Tianhu, new byte[] { 14 }));
+		byte[] liang = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 11, 12, 13, 14 };
+		FromServer(4, 13, m =>
+		{
+			m.WriteDate((byte)1); m.WriteDate(Desk.Players[1].Siteid); m.WriteDate((byte)liang.Length);
+			foreach (byte t in liang) m.WriteDate(t);
+			m.WriteDate((byte)0);
+		});
+		Until(() => GameRun.Self.Liangdao[1]);
+		GameObject hint = Field<GameObject[]>(Op, "objTingShow")[1];
+		Click(Op, "sm_Tingp1_MouseIn");
+		Assert.True(hint.activeSelf);
+		Click(Op, "sm_Ting_MouseOut");
+		Assert.False(hint.activeSelf);
+	}
+
 	// 牌桌的消息对象重新创建(如场景重新载入)后, 每条消息只处理一次 (再处理一次读到的全是0: 底金成了0)
 	[Fact]
 	public void T1_GameMsgMadeAgainHandlesEachMessageOnce()

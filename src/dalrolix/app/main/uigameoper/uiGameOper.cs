@@ -678,8 +678,8 @@ public class uiGameOper : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            if (objTingShow[0].activeSelf)
-                objTingShow[0].SetActive(false);
+            if (objTingShow[i].activeSelf)
+                objTingShow[i].SetActive(false);
         }
     }
     /// <summary>
