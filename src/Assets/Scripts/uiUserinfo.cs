@@ -111,7 +111,8 @@ public class uiUserinfo : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			dingQueArr[i].gameObject.SetActive(true);
+			jiabeiArr[i].text = "x" + bei[i];
+			jiabeiArr[i].gameObject.SetActive(true);
 		}
 		yield break;
 	}

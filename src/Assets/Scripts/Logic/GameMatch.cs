@@ -71,7 +71,7 @@ public static class GameMatchs
 	{
 		if(Room.currRoomInfo.roomIndex > -1)
 		{
-			if(Room.currRoomInfo.bsIndex >= 2)
+			if(Room.currRoomInfo.matchType >= 2)
 			{
 				int time = MessageLogic.Time_Server;
 				GameMatchInfo match = GetGameMatchByTypeAndID(Room.currRoomInfo.matchType, Room.currRoomInfo.bsIndex);

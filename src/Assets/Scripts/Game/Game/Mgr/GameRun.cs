@@ -342,7 +342,7 @@ public class GameRun : MonoBehaviour
             case PaiOper.OPER_MGANG:
                 if (idx == 0 && oper == PaiOper.OPER_PENG && dd.Hands[0].Count(p => p == pai) == 3) dd.BugangPaiNoFen.Add(pai);
                 Take(idx, pai, oper == PaiOper.OPER_PENG ? 2 : 3);
-                dd.Outs[dd.LastPaiIdx].Remove(pai);
+                dd.Outs[dd.LastPaiIdx].RemoveAt(dd.Outs[dd.LastPaiIdx].LastIndexOf(pai));    // 刚打出的那张
                 Draw(dd.LastPaiIdx);
                 EffectHelper.Self.HideCurrDachu();
                 dd.Melds[idx].Add(new byte[] { pai, (byte)oper });

@@ -178,6 +178,10 @@ public class uiHuPai : MonoBehaviour
         {
             bPlayer = true;
         }
+        else
+        {
+            lable.text = endNum.ToString();     //起止相同(得分0): 不滚动, 直接显示
+        }
         
         float passTime = 0;
         float smoothval = 0;

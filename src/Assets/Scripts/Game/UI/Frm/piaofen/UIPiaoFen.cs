@@ -48,6 +48,7 @@ public class UIPiaoFen : MonoBehaviour {
                 }
 
                 Abtnlist[i].GbtnList.name = (i + 1).ToString();
+                Abtnlist[i].GbtnList.SetActive(i <= piaomax);     //最多飘 piaomax
             }
             
         }
