@@ -40,6 +40,11 @@ public class GameRun : MonoBehaviour
         MessageLogic.event_DecodeMsg_2_74 += OnUseItem;
     }
 
+    void OnDestroy()
+    {
+        MessageLogic.event_DecodeMsg_2_74 -= OnUseItem;
+    }
+
     // 加倍卡(道具3)用了就是这局的加倍
     void OnUseItem(int ret, int itemId, int num, int useType, int useTarget, string desc)
     {
@@ -337,7 +342,7 @@ public class GameRun : MonoBehaviour
             case PaiOper.OPER_MGANG:
                 if (idx == 0 && oper == PaiOper.OPER_PENG && dd.Hands[0].Count(p => p == pai) == 3) dd.BugangPaiNoFen.Add(pai);
                 Take(idx, pai, oper == PaiOper.OPER_PENG ? 2 : 3);
-                dd.Outs[dd.LastPaiIdx].Remove(pai);
+                dd.Outs[dd.LastPaiIdx].RemoveAt(dd.Outs[dd.LastPaiIdx].LastIndexOf(pai));    // 刚打出的那张
                 Draw(dd.LastPaiIdx);
                 EffectHelper.Self.HideCurrDachu();
                 dd.Melds[idx].Add(new byte[] { pai, (byte)oper });
