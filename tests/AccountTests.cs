@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -58,8 +57,7 @@ public class AccountTests : Hall
 	public void RegistrationReplyNotJsonFailsInsteadOfWaiting()
 	{
 		UIFrmLoginReg frm = OpenReg();
-		HallURL url = (HallURL)typeof(GameConfig).GetField("hallURL", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		url.URL_AUTOREGEST_INFO = url.URL_CheckVer[0];       // 回一段 XML
+		HallUrl("URL_AUTOREGEST_INFO", GameConfig.URL_CheckVer[0]);       // 回一段 XML
 		Reg(frm, "newbie", "abc123", "abc123");
 		Until(() => Field<UIInput>(frm, "txtPwd").value == string.Empty);
 		int auto = -1;
