@@ -76,9 +76,9 @@ public static class GameWWW
   {
     string localpath = GameConfig.GameDataPath + path;
     if (File.Exists(localpath)) {
-      Texture2D text = new Texture2D(1, 1);
-      if (text.LoadImage(FileSDK.GetFileData(localpath)) == true) {
-        return text;
+      Texture2D texture = new Texture2D(1, 1);
+      if (texture.LoadImage(FileSDK.GetFileData(localpath)) == true) {
+        return texture;
       }
     }
 
@@ -327,10 +327,10 @@ public static class GameWWW
 
     form.AddField("arr7", uid);
 
-    WWWArg ooo = new WWWArg();
-    ooo.arg = arg;
-    ooo.callback = callback;
-    DownLoad(url, form, ooo, GetBagItemCallback);
+    WWWArg wwwArg = new WWWArg();
+    wwwArg.arg = arg;
+    wwwArg.callback = callback;
+    DownLoad(url, form, wwwArg, GetBagItemCallback);
   }
 
   private static void GetBagItemCallback(WWW www, object arg)
@@ -353,9 +353,9 @@ public static class GameWWW
       ret.msg = string.Empty;
     }
 
-    WWWArg ooo = (WWWArg)arg;
-    if (ooo.callback != null) {
-      ResultCallback callback = (ResultCallback)ooo.callback;
+    WWWArg wwwArg = (WWWArg)arg;
+    if (wwwArg.callback != null) {
+      ResultCallback callback = (ResultCallback)wwwArg.callback;
       if (callback != null) {
         callback(ret.RetInt, ret.msg);
       }
@@ -381,11 +381,11 @@ public static class GameWWW
     form.AddField("arr7", taskid);
     form.AddField("arr8", taskstate);
 
-    WWWArg ooo = new WWWArg();
-    ooo.arg = arg;
-    ooo.callback = callback;
+    WWWArg wwwArg = new WWWArg();
+    wwwArg.arg = arg;
+    wwwArg.callback = callback;
 
-    DownLoad(url, form, ooo, SetTaskInfoCallback);
+    DownLoad(url, form, wwwArg, SetTaskInfoCallback);
   }
 
   private static void SetTaskInfoCallback(WWW www, object arg)
@@ -414,9 +414,9 @@ public static class GameWWW
       ret.msg = string.Empty;
     }
 
-    WWWArg ooo = (WWWArg)arg;
-    if (ooo.callback != null) {
-      TaskCallback callback = (TaskCallback)ooo.callback;
+    WWWArg wwwArg = (WWWArg)arg;
+    if (wwwArg.callback != null) {
+      TaskCallback callback = (TaskCallback)wwwArg.callback;
       if (callback != null) {
         callback(ret.retint, ret.msg, JsonRet.ToInt(ret.arr7, 0), JsonRet.ToInt(ret.arr8, 0));
       }
@@ -454,19 +454,19 @@ public static class GameWWW
 
     Debug.Log(string.Format("GameWWW.GetPrize: prizetype={0}, daynum={1}", prizetype, daynum));
 
-    WWWArg ooo = new WWWArg();
-    ooo.arg = arg;
-    ooo.callback = callback;
-    DownLoad(url, form, ooo, VipCallback);
+    WWWArg wwwArg = new WWWArg();
+    wwwArg.arg = arg;
+    wwwArg.callback = callback;
+    DownLoad(url, form, wwwArg, PrizeCallback);
   }
 
-  private static void VipCallback(WWW www, object arg)
+  private static void PrizeCallback(WWW www, object arg)
   {
     Json_GetPrize_Type ret = new Json_GetPrize_Type();
     try {
       if (www.error == null && www.text != string.Empty) {
         string txt = www.text.Trim();
-        Debug.Log(string.Format("GameWWW.VipCallback: result={0}", txt));
+        Debug.Log(string.Format("GameWWW.PrizeCallback: result={0}", txt));
         ret = JsonMapper.ToObject<Json_GetPrize_Type>(txt);
         if (ret.retint == 0) {
           int prizetype = int.Parse(ret.arr7);
@@ -515,14 +515,14 @@ public static class GameWWW
         ret.msg = string.Empty;
       }
     } catch (Exception ee) {
-      Debug.LogError("GameWWW.VipCallback: " + ee.StackTrace.ToString() + ee.Message);
+      Debug.LogError("GameWWW.PrizeCallback: " + ee.StackTrace.ToString() + ee.Message);
       ret.result = "1000";
       ret.msg = string.Empty;
     }
 
-    WWWArg ooo = (WWWArg)arg;
-    if (ooo.callback != null) {
-      GetPrizeCallback callback = (GetPrizeCallback)ooo.callback;
+    WWWArg wwwArg = (WWWArg)arg;
+    if (wwwArg.callback != null) {
+      GetPrizeCallback callback = (GetPrizeCallback)wwwArg.callback;
       if (callback != null) {
         if (ret.arr8 != string.Empty)
           callback(ret.retint, ret.msg, JsonRet.ToInt(ret.arr7, 0), JsonRet.ToInt(ret.arr8, 0));
