@@ -167,7 +167,7 @@ public class OperWWW : MonoBehaviour
                 else if (oper == 10)
                 {
                     MyFriendStore mystore = MyFriendStore.FindFriend(fuid);
-                    if (MyFriendStore.FindFriend(fuid) != null)
+                    if (mystore != null)
                     {
                         mystore.msg = string.Empty;
                     }
@@ -296,7 +296,7 @@ public class OperWWW : MonoBehaviour
                     if (jd.result == "0")
                     {
                         MyFriendStore.myMsgList.Clear();
-                        int count2 = 0;
+                        int unreadCount = 0;
 
                         if (jd.arr8 != null)
                         {
@@ -305,9 +305,8 @@ public class OperWWW : MonoBehaviour
                             int strcount = int.Parse(jd.arr8.count);
                             for (int i = 0; i < strcount; i++)
                             {
-                                string tt = jd.arr8.jsonarr[i].sms;
-                                string[] read = tt.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                                if (read.Length == 10)
+                                string[] fields = jd.arr8.jsonarr[i].sms.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                if (fields.Length == 10)
                                 {
                                     for (int j = 0; j < MyFriendStore.myfriendlist.Count; j++)
                                     {
@@ -317,7 +316,7 @@ public class OperWWW : MonoBehaviour
                                             {
                                                 MyFriendStore.myfriendlist[j].time = showTimestr(jd.arr8.jsonarr[i].stime, 0);
                                                 MyFriendStore.myfriendlist[j].stime = jd.arr8.jsonarr[i].stime;
-                                                MyFriendStore.myfriendlist[j].msg = read[4];
+                                                MyFriendStore.myfriendlist[j].msg = fields[4];
                                                 MyFriendStore.myfriendlist[j].isFriend = 1;
                                             }
                                             isadd = false;
@@ -328,29 +327,29 @@ public class OperWWW : MonoBehaviour
                                     }
                                     if (isadd || MyFriendStore.myfriendlist.Count == 0)
                                     {
-                                        if (read[8] != "3" && jd.arr8.jsonarr[i].read != "1")
+                                        if (fields[8] != "3" && jd.arr8.jsonarr[i].read != "1")
                                         {
                                             myfriendstore = new MyFriendStore(1);
                                             myfriendstore.uid = jd.arr8.jsonarr[i].fuid;
-                                            myfriendstore.nick = read[0];
+                                            myfriendstore.nick = fields[0];
                                             myfriendstore.level = jd.arr8.jsonarr[i].viplv;
                                             myfriendstore.isFriend = 0;
                                             myfriendstore.game = string.Empty;
                                             myfriendstore.time = showTimestr(jd.arr8.jsonarr[i].stime, 0);
                                             myfriendstore.stime = jd.arr8.jsonarr[i].stime;
                                             myfriendstore.ismsgread = int.Parse(jd.arr8.jsonarr[i].read);
-                                            myfriendstore.msg =read[4];
-                                            myfriendstore.head = read[1];
-                                            myfriendstore.level = read[2];
-                                            myfriendstore.coin = long.Parse(read[6]);
-                                            myfriendstore.charm = long.Parse(read[7]);
-                                            myfriendstore.MsgType = int.Parse(read[8]);
-                                            myfriendstore.newhead = read[9];
+                                            myfriendstore.msg =fields[4];
+                                            myfriendstore.head = fields[1];
+                                            myfriendstore.level = fields[2];
+                                            myfriendstore.coin = long.Parse(fields[6]);
+                                            myfriendstore.charm = long.Parse(fields[7]);
+                                            myfriendstore.MsgType = int.Parse(fields[8]);
+                                            myfriendstore.newhead = fields[9];
 
                                         }
                                         if (jd.arr8.jsonarr[i].read == "0")
                                         {
-                                            count2 = count2 + 1;
+                                            unreadCount = unreadCount + 1;
 
                                         }
                                     }
@@ -359,7 +358,7 @@ public class OperWWW : MonoBehaviour
                             }
                         }
                         if (event_myfriendoper != null)
-                            event_myfriendoper(4, 1, jd.msg, count2);
+                            event_myfriendoper(4, 1, jd.msg, unreadCount);
 
                     }
                     else
@@ -520,8 +519,7 @@ public class OperWWW : MonoBehaviour
                             int length = jd.arr8.Length;
                             for (int i = 0; i < length; i++)
                             {
-                                string tt = jd.arr8[i].str;
-                                string[] str = tt.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                string[] str = jd.arr8[i].str.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                                 if (str.Length == 10)
                                 {
                                     for (int j = 0; j < int.Parse(jd.arr8[i].num); j++)
@@ -726,7 +724,7 @@ if(t.Srcid==5)
                     if (jsonObj.arr8[i].type == "2")
                     {
                         giftrec a = new giftrec();
-                        a.id = jsonObj.arr8[i].toolid; ;
+                        a.id = jsonObj.arr8[i].toolid;
                         a.num = jsonObj.arr8[i].num;
                         giftst.Add(a);
                     }
@@ -777,19 +775,19 @@ if(t.Srcid==5)
         form.AddField("arr7", 1);
         form.AddField("arr8", t.Itemid);
         form.AddField("arr9", fuid);
-        Player tmp = Desk.Players[0];
+        Player me = Desk.Players[0];
         int vip = 0;
-        if (tmp.VipInfo != null)
+        if (me.VipInfo != null)
         {
-            vip = tmp.VipInfo.VipLevel;
+            vip = me.VipInfo.VipLevel;
         }
-        string str = string.Format(ConstString.Constring.strSendGiftMsg, tmp.Nick, nick, t.ItemName);
+        string str = string.Format(ConstString.Constring.strSendGiftMsg, me.Nick, nick, t.ItemName);
         string newhead = "null";
-        if (tmp.Newhead != string.Empty)
+        if (me.Newhead != string.Empty)
         {
-            newhead = tmp.Newhead;
+            newhead = me.Newhead;
         }
-        string giftsms = tmp.Nick + "υσξ" + tmp.TouX + "υσξ" + vip + "υσξ" + ConvertDateTimeInt(DateTime.Now) + "υσξ" + str + "υσξ" + tmp.Uid + "υσξ" + tmp.m_Coin0 + "υσξ" + tmp.m_Coin3 + "υσξ" + 3 + "υσξ" + newhead;
+        string giftsms = me.Nick + "υσξ" + me.TouX + "υσξ" + vip + "υσξ" + ConvertDateTimeInt(DateTime.Now) + "υσξ" + str + "υσξ" + me.Uid + "υσξ" + me.m_Coin0 + "υσξ" + me.m_Coin3 + "υσξ" + 3 + "υσξ" + newhead;
 
         form.AddField("arr10", giftsms);
         WWW www = new WWW(GameConfig.URL_Hiddenshop, form);
@@ -833,9 +831,9 @@ if(t.Srcid==5)
             if (jsonObj.result == "0")
             {
                 UIManage.Self.ShowAllSuccesTips(jsonObj.msg, 2);
-                string gfiftsms = jsonObj.arr10;
-                string[] str = gfiftsms.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                if (uid != string.Empty && gfiftsms != string.Empty)
+                string giftsms = jsonObj.arr10;
+                string[] str = giftsms.Split("υσξ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                if (uid != string.Empty && giftsms != string.Empty)
                 {
                     SendListItem itemobj = new SendListItem();
                     itemobj.sendt = ConvertDateTimeInt(DateTime.Now).ToString();
@@ -972,13 +970,12 @@ if(t.Srcid==5)
             toption.ToOrRecive = "To";
             detail.msgs.Add(toption);
         }
-        string touid = uid;
         string folderName = GameConfig.GameDataPath + Desk.Players[0].Uid;
         if (!Directory.Exists(folderName))
         {
             Directory.CreateDirectory(folderName);
         }
-        string txtName = touid;
+        string txtName = uid;
         string txtPath = folderName + "//" + txtName;
         FileInfo txtFileInfo = new FileInfo(txtPath);
         yield return txtFileInfo;
@@ -1084,9 +1081,8 @@ if(t.Srcid==5)
     DateTime GetNoralTime(string now)
     {
         //转换为标准时间戳
-        string timestr = now;
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        long lTime = long.Parse(timestr + "0000000");
+        long lTime = long.Parse(now + "0000000");
         TimeSpan toNow = new TimeSpan(lTime);
         DateTime targetDt = startTime.Add(toNow);
         return targetDt;
