@@ -85,11 +85,9 @@ public class UIFrmpay_finish : UIFrmBase
 		{
 			showpay();
 			base.Show();
-			bool active = true;
-			GameObject[] array = btns;
-			foreach (GameObject gameObject in array)
+			foreach (GameObject btn in btns)
 			{
-				gameObject.SetActive(active);
+				btn.SetActive(true);
 			}
 		}
 	}
