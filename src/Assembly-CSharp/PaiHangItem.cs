@@ -25,7 +25,7 @@ public class PaiHangItem : MonoBehaviour
 			if (val.RankType == 2)
 			{
 				int num = (int)val.val;
-				num = ((num <= 29) ? ((int)num / 5) : 5);
+				num = ((num <= 29) ? (num / 5) : 5);
 				lbval.text = ConstString.LevelName[num] + ConstString.Constring.strHuiYuan;
 			}
 		}

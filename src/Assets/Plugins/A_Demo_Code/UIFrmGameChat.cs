@@ -153,7 +153,7 @@ public class UIFrmGameChat : MonoBehaviour
             {
                 id = 3;
             }
-            MessageLogic.SendMsg_3_10((byte)3, type2, (byte)range, id, str);
+            MessageLogic.SendMsg_3_10(3, type2, (byte)range, id, str);
             Self.LastSendChatTime = MessageLogic.Time_Server;
         }
     }

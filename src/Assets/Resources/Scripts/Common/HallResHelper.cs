@@ -38,7 +38,7 @@ public class HallResHelper : MonoBehaviour
       return null;
     }
     Atlas = LogoAssetAtlas;
-    return LogoAssetAtlas.GetSprite(((int)type).ToString());
+    return LogoAssetAtlas.GetSprite(type.ToString());
   }
 
 

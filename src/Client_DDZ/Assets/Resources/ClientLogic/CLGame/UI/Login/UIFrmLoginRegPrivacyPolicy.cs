@@ -42,8 +42,8 @@ public class UIFrmLoginRegPrivacyPolicy : UIFrmBase {
     #endregion
     private void BackColliderResize(UISprite backCollider)
     {
-        backCollider.width = (int)normalScreenWidth + 5;
-        backCollider.height = (int)normalScreenHeight + 5;
+        backCollider.width = normalScreenWidth + 5;
+        backCollider.height = normalScreenHeight + 5;
         BoxCollider col = backCollider.GetComponent<BoxCollider>();
         col.size = new Vector3(backCollider.width, backCollider.height);
     }

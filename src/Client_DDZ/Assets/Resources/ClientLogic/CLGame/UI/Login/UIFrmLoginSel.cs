@@ -59,7 +59,7 @@ public class UIFrmLoginSel : UIFrmBase
 		bool b = false;//默认肯定会有一个登录方式, 在config中没设置, 就显示账号登录
 		if (isShow) {
 			if(GameConfig.ThirdAcccount>0){ //第三方方账号登录
-				if(GameConfig.ThirdSpLogin==104){
+				if(GameConfig.ThirdSpLogin==Plugins.LOGIN_SP_TMGP){
 					btnWx.gameObject.SetActive(true);
 					btnQq.gameObject.SetActive(true);
 				}else{

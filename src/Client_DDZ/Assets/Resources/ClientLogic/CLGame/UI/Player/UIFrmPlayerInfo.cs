@@ -157,7 +157,7 @@ public class UIFrmPlayerinfo : UIFrmBase
             else
             {
                 carTime.enabled = true;
-                carTime.text = string.Format(ConstString.Constring.strCarDes, new object[0]);
+                carTime.text = string.Format(ConstString.Constring.strCarDes);
             }
 
         }
