@@ -34,9 +34,9 @@ public class RankStore
 
 	public int RankType;
 
-	public RankStore(int randtype)
+	public RankStore(int ranktype)
 	{
-		switch (randtype)
+		switch (ranktype)
 		{
 		case 0:
 			CoinRankList.Add(this);

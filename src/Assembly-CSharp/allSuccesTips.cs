@@ -24,11 +24,11 @@ public class AllSuccesTips : UIFrmBase
 
 	private IEnumerator timer(int stoptime)
 	{
-		int temp = 0;
-		while (temp < stoptime)
+		int seconds = 0;
+		while (seconds < stoptime)
 		{
 			yield return new WaitForSeconds(1f);
-			temp++;
+			seconds++;
 		}
 		Hide();
 	}

@@ -109,8 +109,8 @@ public class UIFrmGameChat : MonoBehaviour
         UILabel temLabel = obj.GetComponent<UILabel>();
         if (temLabel!=null && temLabel.text.Length>0)
         {
-            string eggmsg = "[5aaec9]" + Desk.Players[0].Nick + ":[-]" + temLabel.text;
-            SendChatMsg(eggmsg, 3, 0);
+            string chatMsg = "[5aaec9]" + Desk.Players[0].Nick + ":[-]" + temLabel.text;
+            SendChatMsg(chatMsg, 3, 0);
             CloseMe();
         }
     }

@@ -9,7 +9,7 @@ public static class Desk
     public const int DeskMinPlayerNum = 3;
     public const bool IsAutoReady = true;
     public static int Deskid = 0;// 桌号
-    public static int DeskType = 0; // 0 完全匹配;1 邀请 2;创建 3 快速开始 4观看 5在线桌子ุ recent played
+    public static int DeskType = 0; // 0 完全匹配;1 邀请 2;创建 3 快速开始 4观看 5在线桌子 recent played
     public static int DeskPwd = 0;// 桌子密码
     public static int BaseRate = 0;// 基础倍率
     public static int CoinRate = 0;//金币倍率
@@ -50,7 +50,7 @@ public static class Desk
     public static void Update_deskPlayer(bool[] siteEnable)
     {
         int p = currDeskPlayerNum;
-        bool flag = false;
+        bool someoneLeft = false;
         for (int i = 0; i < siteEnable.Length; i++)
         {
             if (siteEnable[i] == true && Players[i].Enable == false)
@@ -61,7 +61,7 @@ public static class Desk
             }
             if (siteEnable[i] == false && Players[i].Enable == true)
             {//离开座位的人
-                flag = true;
+                someoneLeft = true;
                 if (event_DeskPlayerChangeInfo != null)
                     event_DeskPlayerChangeInfo.Invoke(Players[i], 21);
                 Players[i].Enable = false;
@@ -74,7 +74,7 @@ public static class Desk
             event_Desk(2, string.Empty);
         }
 
-        if (flag && event_Desk != null)
+        if (someoneLeft && event_Desk != null)
             event_Desk(3, string.Empty);
     }
 
