@@ -109,8 +109,8 @@ public class UIFrmGameChat : MonoBehaviour
         UILabel temLabel = obj.GetComponent<UILabel>();
         if (temLabel!=null && temLabel.text.Length>0)
         {
-            string eggmsg = "[5aaec9]" + Desk.Players[0].Nick + ":[-]" + temLabel.text;
-            SendChatMsg(eggmsg, 3, 0);
+            string chatMsg = "[5aaec9]" + Desk.Players[0].Nick + ":[-]" + temLabel.text;
+            SendChatMsg(chatMsg, 3, 0);
             CloseMe();
         }
     }
@@ -153,7 +153,7 @@ public class UIFrmGameChat : MonoBehaviour
             {
                 id = 3;
             }
-            MessageLogic.SendMsg_3_10((byte)3, type2, (byte)range, id, str);
+            MessageLogic.SendMsg_3_10(3, type2, (byte)range, id, str);
             Self.LastSendChatTime = MessageLogic.Time_Server;
         }
     }
