@@ -28,8 +28,8 @@ public class clientSocket : TcpClient
 	public event ConnectedHandle ConnectFinish;
 	public delegate void ConnectedHandle(clientSocket socket,bool Connected);
 
-	public event DataArrivaledHandle2 DataArrivaled2;
-	public delegate void DataArrivaledHandle2(clientSocket socket,string log);
+	public event LogHandle SocketLog;
+	public delegate void LogHandle(clientSocket socket,string log);
 
 	public event CloseHandle SocketClose;
 	public delegate void CloseHandle(clientSocket socket);
@@ -56,8 +56,8 @@ public class clientSocket : TcpClient
 		}
 	}
 	void onLog(clientSocket socket,string log){
-		if(DataArrivaled2!=null){
-			DataArrivaled2(socket,log);
+		if(SocketLog!=null){
+			SocketLog(socket,log);
 		}
 	}
 
