@@ -124,7 +124,7 @@ public class Account
 	/// <param name="filepath"></param>
 	/// <param name="list"></param>
 	/// <param name="myinfo"></param>
-	public static bool SaveAccountList(string filepath, AccountListInfo list, MyInifo myinfo)
+	public static bool SaveAccountList(string filepath, AccountListInfo list, MyInfo myinfo)
 	{
 		if (myinfo != null)
 		{

@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 public class MessageLogic : MonoBehaviour
 {
     public static MessageLogic instance;
-    public static MyInifo MyGameInfo = new MyInifo();
+    public static MyInfo MyGameInfo = new MyInfo();
     public static AccountInfo CurAccount = null;
     public static AccountListInfo AccountList = new AccountListInfo();
     public static string SpMyHeadURL = string.Empty;

@@ -192,7 +192,7 @@ public class PlayerTask
 /// <summary>
 /// 登陆帐号信息（MessageLogic.MyGameInfo）
 /// </summary>
-public class MyInifo
+public class MyInfo
 {
     public string userid = string.Empty;
     public string pwd = string.Empty;       // 明文或 32 位 md5
