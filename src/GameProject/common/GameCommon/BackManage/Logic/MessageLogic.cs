@@ -751,7 +751,7 @@ public class MessageLogic : MonoBehaviour
     {
         IsInSuanFen = false;
         IsInGameing = true;
-        Desk.Players[0].State = (int)PlayerState.Gameing;
+        Desk.Players[0].State = PlayerState.Gameing;
         if (event_GameState != null)
         {
             event_GameState(1);
@@ -772,7 +772,7 @@ public class MessageLogic : MonoBehaviour
         {
             event_Prize(2, PlayGameNum);
         }
-        Desk.Players[0].State = (int)PlayerState.Watch;
+        Desk.Players[0].State = PlayerState.Watch;
         SendMsg_3_3(Desk.Players[0].Uid);
         SendMsg_2_60(1, 0, 0);		//成就
         if (event_GameState != null)
@@ -3548,7 +3548,7 @@ public class MessageLogic : MonoBehaviour
                 Desk.BaseRate = baseRate;
                 if (Desk.Players[0].Deskid > 0)
                 {
-                    Desk.Players[0].State = (int)PlayerState.Watch;
+                    Desk.Players[0].State = PlayerState.Watch;
                 }
                 if (deskPwd > 0)
                 {
