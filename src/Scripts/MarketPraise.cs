@@ -34,12 +34,11 @@ public class MarketPraise : MonoBehaviour
   private void Init()
   {
     Dictionary<string, string> headers = new Dictionary<string, string>();
-    ApiWWW.request("MarketPraise", "init", headers, (object) null, new ApiWWWCallback(this.InitCallback));
+    ApiWWW.request("MarketPraise", "init", headers, null, new ApiWWWCallback(this.InitCallback));
   }
 
   private void InitCallback(int status, string msg, object arg, string text)
   {
-    MarketPraiseInitRet marketPraiseInitRet = new MarketPraiseInitRet();
     try
     {
       if (status == 0 && text != string.Empty)
@@ -51,9 +50,9 @@ public class MarketPraise : MonoBehaviour
     }
     catch (Exception ex)
     {
-      UnityEngine.Debug.LogError((object) ("MarketPraise.InitCallback: StackTrace=" + ex.StackTrace + ", Message=" + ex.Message));
+      UnityEngine.Debug.LogError("MarketPraise.InitCallback: StackTrace=" + ex.StackTrace + ", Message=" + ex.Message);
     }
-    UnityEngine.Debug.LogError((object) msg);
+    UnityEngine.Debug.LogError(msg);
   }
 
   public void CheckStep(int step)
@@ -67,15 +66,15 @@ public class MarketPraise : MonoBehaviour
   {
     using (AndroidJavaClass androidJavaClass = new AndroidJavaClass(HallConfig.packageName))
     {
-      if (((AndroidJavaObject) androidJavaClass).GetRawClass().ToInt32() == 0)
+      if (androidJavaClass.GetRawClass().ToInt32() == 0)
         return;
       try
       {
-        ((AndroidJavaObject) androidJavaClass).CallStatic("showPraise", (object) this.Data.market.p, (object) this.Data.market.c);
+        androidJavaClass.CallStatic("showPraise", this.Data.market.p, this.Data.market.c);
       }
       catch (Exception ex)
       {
-        UnityEngine.Debug.LogError((object) ("jc.CallStatic(\"showPraise\": StackTrace=" + ex.StackTrace + ", Message=" + ex.Message));
+        UnityEngine.Debug.LogError("jc.CallStatic(\"showPraise\": StackTrace=" + ex.StackTrace + ", Message=" + ex.Message);
       }
     }
   }
@@ -84,12 +83,11 @@ public class MarketPraise : MonoBehaviour
   {
     Dictionary<string, string> headers = new Dictionary<string, string>();
     headers.Add("finish", isFinish ? "1" : "0");
-    ApiWWW.request("MarketPraise", "step", headers, (object) null, new ApiWWWCallback(this.StepCallback));
+    ApiWWW.request("MarketPraise", "step", headers, null, new ApiWWWCallback(this.StepCallback));
   }
 
   private void StepCallback(int status, string msg, object arg, string text)
   {
-    MarketPraiseStepRet marketPraiseStepRet = new MarketPraiseStepRet();
     try
     {
       if (status == 0 && text != string.Empty)
@@ -101,9 +99,9 @@ public class MarketPraise : MonoBehaviour
     }
     catch (Exception ex)
     {
-      UnityEngine.Debug.LogError((object) ("MarketPraise.StepCallback: StackTrace=" + ex.StackTrace + ", Message=" + ex.Message));
+      UnityEngine.Debug.LogError("MarketPraise.StepCallback: StackTrace=" + ex.StackTrace + ", Message=" + ex.Message);
     }
-    UnityEngine.Debug.LogError((object) msg);
+    UnityEngine.Debug.LogError(msg);
   }
 
   public void PraiseBackT2G(string ret)
