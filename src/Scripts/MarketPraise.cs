@@ -57,7 +57,7 @@ public class MarketPraise : MonoBehaviour
 
   public void CheckStep(int step)
   {
-    if (!(step == 1 && this.Data.step == 1 || step == 2 && this.Data.step == 2))
+    if (!(step == STEP_1 && this.Data.step == STEP_1 || step == STEP_2 && this.Data.step == STEP_2))
       return;
     this.ShowPraise();
   }

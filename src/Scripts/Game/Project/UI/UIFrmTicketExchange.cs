@@ -181,7 +181,7 @@ public class UIFrmTicketExchange : UIFrmBase
     {
         if (ret == 0 && data != null)
         {
-            MarketPraise.Self.CheckStep(2);
+            MarketPraise.Self.CheckStep(MarketPraise.STEP_2);
             UIManage.Self.GetFrm<UIFrmTipsModal>().Show(data.msg);
 
             if (ItemDetail != null)
