@@ -9,12 +9,11 @@ internal class HttpHelper
     int TryCount,
     float TimeOut,
     float delayTime,
-    HttpHelper.WWWCallBack Callback,
+    WWWCallBack Callback,
     object[] args)
   {
-    if ((double) delayTime > 0.0)
-      yield return (object) new WaitForSeconds(delayTime);
-    string message = string.Empty;
+    if (delayTime > 0)
+      yield return new WaitForSeconds(delayTime);
     int index = 0;
     if (TryCount <= 0)
       TryCount = 1;
@@ -25,23 +24,23 @@ internal class HttpHelper
     int state = -1;
     int create = 0;
     int error_count = 0;
-    if ((double) alltime <= 0.0)
-      alltime = (float) (TryCount * 5);
-    float b_timeout = alltime / (float) TryCount;
-    if ((double) b_timeout <= 0.0)
+    if (alltime <= 0)
+      alltime = TryCount * 5;
+    float b_timeout = alltime / TryCount;
+    if (b_timeout <= 0)
       b_timeout = 5f;
     string str = "WWW is begin time=" + curr_time.ToString() + "  TryCount=" + TryCount.ToString() + "  ptimeout=" + b_timeout.ToString() + " TimeOut=" + TimeOut.ToString() + "alltime=" + alltime.ToString() + " Url=" + Url;
-    string msg = message + str + "\n";
-    Debug.Log((object) str);
+    string msg = str + "\n";
+    Debug.Log(str);
     www[index] = Form == null ? new WWW(Url) : new WWW(Url, Form);
     btime[index] = Time.time;
     ++index;
     string debug_infor1 = "WWW: create index=" + (index - 1).ToString() + "  is timeout btime=" + btime[index - 1].ToString() + " now=" + Time.time.ToString();
     msg = msg + debug_infor1 + "\n";
-    Debug.LogWarning((object) debug_infor1);
+    Debug.LogWarning(debug_infor1);
     while (state < 0)
     {
-      yield return (object) 1;
+      yield return 1;
       create = 0;
       error_count = 0;
       for (int i = 0; i < index; ++i)
@@ -55,8 +54,8 @@ internal class HttpHelper
           }
           string debug_infor2 = "WWW err: time=" + Time.time.ToString() + " www[" + i.ToString() + "].error=" + www[i].error;
           msg = msg + debug_infor2 + "\n";
-          Debug.LogWarning((object) debug_infor2);
-          www[i] = (WWW) null;
+          Debug.LogWarning(debug_infor2);
+          www[i] = null;
           create = 1;
         }
         if (www[i] == null)
@@ -73,7 +72,7 @@ internal class HttpHelper
           ++index;
           string debug_infor2 = "WWW: create index=" + (index - 1).ToString() + "  is timeout btime=" + btime[index - 1].ToString() + " now=" + Time.time.ToString();
           msg = msg + debug_infor2 + "\n";
-          Debug.LogWarning((object) debug_infor2);
+          Debug.LogWarning(debug_infor2);
         }
         if (error_count >= TryCount)
           state = 1000000;
@@ -83,15 +82,15 @@ internal class HttpHelper
     }
     string debug_infor = "WWW is end endtime=" + Time.time.ToString() + " state=" + state.ToString() + "  index=" + index.ToString() + "  errorCount=" + error_count.ToString() + "  url=" + Url;
     msg = msg + debug_infor + "\n";
-    Debug.LogWarning((object) debug_infor);
+    Debug.LogWarning(debug_infor);
     if (state < TryCount)
     {
-      for (int index1 = 0; index1 < TryCount; ++index1)
+      for (int i = 0; i < TryCount; ++i)
       {
-        if (index1 != state && www[index1] != null)
+        if (i != state && www[i] != null)
         {
-          www[index1].Dispose();
-          www[index1] = (WWW) null;
+          www[i].Dispose();
+          www[i] = null;
         }
       }
       if (Callback == null)
@@ -100,15 +99,15 @@ internal class HttpHelper
     }
     else
     {
-      for (int index1 = 0; index1 < TryCount; ++index1)
+      for (int i = 0; i < TryCount; ++i)
       {
-        if (www[index1] != null)
-          www[index1].Dispose();
-        www[index1] = (WWW) null;
+        if (www[i] != null)
+          www[i].Dispose();
+        www[i] = null;
       }
       if (Callback == null)
         yield break;
-      Callback(1, curr_time, Time.time, delayTime, (WWW) null, msg, args);
+      Callback(1, curr_time, Time.time, delayTime, null, msg, args);
     }
   }
 
