@@ -27,8 +27,6 @@ public class ConfigManage
 
 	private static bool hasDownError = false;
 
-	private static CheckConfigFinshCallBack dz;
-
 	private static string ConfigPath
 	{
 		get
@@ -56,13 +54,13 @@ public class ConfigManage
 
 	public void CheckAllConfigVer(string file, object arg, CheckConfigFinshCallBack callback)
 	{
-		string text = string.Empty;
+		string checkUrl = string.Empty;
 		this.CheckFinshCallback = callback;
 		this.callbackArg = arg;
-		int configVer = this.GetConfigVer(file, ref text);
+		int configVer = GetConfigVer(file, ref checkUrl);
 		if (configVer >= 0)
 		{
-			string url = text + "?" + ConfigManage.GetWWWSubmitArg() + "&ver=" + configVer + "&fid=0";
+			string url = checkUrl + "?" + GetWWWSubmitArg() + "&ver=" + configVer + "&fid=0";
 			MessageLogic.instance.StartCoroutine(GameWWW.WWW(url, null, 5, 5f, 0f, new GameWWW.WWWCallBack(this.CheckControlConfigCallBack), file));
 		}
 		else
@@ -113,10 +111,10 @@ public class ConfigManage
 		try
 		{
 			text = ConfigManage.ReadConfig(filepath);
-			int num = (text == null) ? -1 : text.LastIndexOf("<root");
-			if (num > 0)
+			int rootIndex = (text == null) ? -1 : text.LastIndexOf("<root");
+			if (rootIndex > 0)
 			{
-				text = text.Substring(num);
+				text = text.Substring(rootIndex);
 				if (text != null && !text.Equals(string.Empty))
 				{
 					XmlDocument xmlDocument = new XmlDocument();
@@ -165,14 +163,13 @@ public class ConfigManage
 		{
 			if (childNodes[k].Name.Equals("f"))
 			{
-				string value = childNodes[k].Attributes["fn"].Value;
-				string value2 = childNodes[k].Attributes["ver"].Value;
-				int num = int.Parse(value2);
-				string value3 = childNodes[k].Attributes["fid"].Value;
-				int configVer = this.GetConfigVer(value);
-				if (num != configVer)
+				string fileName = childNodes[k].Attributes["fn"].Value;
+				int ver = int.Parse(childNodes[k].Attributes["ver"].Value);
+				string fid = childNodes[k].Attributes["fid"].Value;
+				int configVer = GetConfigVer(fileName);
+				if (ver != configVer)
 				{
-					this.DownLoadSubConfig(list, value, value3, configVer);
+					DownLoadSubConfig(list, fileName, fid, configVer);
 				}
 				else
 				{
@@ -188,19 +185,19 @@ public class ConfigManage
 
 	private void CheckControlConfigCallBack(int result, float btime, float etime, float delaytime, WWW www, object obj)
 	{
-		string text = (string)obj;
+		string file = (string)obj;
 		if (result == 0 && www != null && www.error == null)
 		{
-			string text2 = www.text;
-			UnityEngine.Debug.Log("ConfigManage.CheckControlConfigCallBack: " + text2);
-			string[] array = text2.Split(new char[]
+			string reply = www.text;
+			UnityEngine.Debug.Log("ConfigManage.CheckControlConfigCallBack: " + reply);
+			string[] array = reply.Split(new char[]
 			{
 				'|'
 			});
-			string text3 = string.Empty;
+			string listUrl = string.Empty;
 			if (array.Length > 0 && !array[0].Equals(string.Empty))
 			{
-				text3 = array[0];
+				listUrl = array[0];
 			}
 			if (array.Length > 1 && !array[1].Equals(string.Empty))
 			{
@@ -234,15 +231,15 @@ public class ConfigManage
 			{
 				GameConfig.FreeCoinEnable = 1;
 			}
-			if (!text3.Equals(string.Empty))
+			if (!listUrl.Equals(string.Empty))
 			{
 				try
 				{
-					GameWWW.DownLoad(text3 + "?" + ConfigManage.GetWWWSubmitArg() + "&fid=0", null, text, new DownLoadCallback(this.ControlConfigCallBack), 5f);
+					GameWWW.DownLoad(listUrl + "?" + GetWWWSubmitArg() + "&fid=0", null, file, new DownLoadCallback(ControlConfigCallBack), 5f);
 				}
 				catch (Exception)
 				{
-					UnityEngine.Debug.LogError("url=" + www.url + " txt=" + text2);
+					UnityEngine.Debug.LogError("url=" + www.url + " txt=" + reply);
 					this.OnCheckFinish(-2);
 				}
 			}
@@ -271,12 +268,12 @@ public class ConfigManage
 		{
 			','
 		});
-		int[] array2 = new int[array.Length];
+		int[] channels = new int[array.Length];
 		for (int i = 0; i < array.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			channels[i] = int.Parse(array[i]);
 		}
-		return array2;
+		return channels;
 	}
 
 	private void ControlConfigCallBack(WWW www, object obj)
@@ -306,9 +303,9 @@ public class ConfigManage
 	private void DownLoadSubConfig(List<string> url, string filepath, string fid, int ver)
 	{
 		int index = UnityEngine.Random.Range(0, url.Count);
-		string text = url[index] + "?" + ConfigManage.GetWWWSubmitArg() + "&fid=" + fid + "&ver=" + ver;
-		UnityEngine.Debug.Log("tmpurl=" + text);
-		MessageLogic.instance.StartCoroutine(GameWWW.WWW(text, null, 5, 5f, 0f, new GameWWW.WWWCallBack(this.DownLoadSubConfigCallBack), filepath));
+		string fileUrl = url[index] + "?" + GetWWWSubmitArg() + "&fid=" + fid + "&ver=" + ver;
+		UnityEngine.Debug.Log("tmpurl=" + fileUrl);
+		MessageLogic.instance.StartCoroutine(GameWWW.WWW(fileUrl, null, 5, 5f, 0f, new GameWWW.WWWCallBack(DownLoadSubConfigCallBack), filepath));
 	}
 
 	private void DownLoadSubConfigCallBack(int result, float btime, float etime, float delaytime, WWW www, object obj)
@@ -364,19 +361,17 @@ public class ConfigManage
 		string result = null;
 		try
 		{
-			string text = ConfigManage.ConfigPath + "/" + filepath;
-			if (File.Exists(text))
+			string path = ConfigPath + "/" + filepath;
+			if (File.Exists(path))
 			{
-				result = FileSDK.GetFileStr(text);
+				result = FileSDK.GetFileStr(path);
 			}
 			else
 			{
-				TextAsset textAsset = null;
-				UnityEngine.Object @object = Resources.Load(filepath);
-				if (@object != null)
+				UnityEngine.Object asset = Resources.Load(filepath);
+				if (asset != null)
 				{
-					textAsset = (TextAsset)@object;
-					result = textAsset.text;
+					result = ((TextAsset)asset).text;
 				}
 			}
 		}
@@ -402,7 +397,7 @@ public class ConfigManage
 		ConfigManage.ConfigMap.Clear();
 	}
 
-	public static void ALlConfigCheck(CheckConfigFinshCallBack callback)
+	public static void AllConfigCheck(CheckConfigFinshCallBack callback)
 	{
 		ConfigManage.CheckAllConfigCallback = callback;
 		ConfigManage.hasDownError = false;

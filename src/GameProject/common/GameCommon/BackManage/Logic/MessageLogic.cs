@@ -317,12 +317,12 @@ public class MessageLogic : MonoBehaviour
         }
         else
         {
-            ConfigManage.ALlConfigCheck(ConfigCheckCallback);
+            ConfigManage.AllConfigCheck(ConfigCheckCallback);
         }
     }
     public void AllConfigCheck()
     {
-        ConfigManage.ALlConfigCheck(ConfigCheckCallback);
+        ConfigManage.AllConfigCheck(ConfigCheckCallback);
     }
     IEnumerator ShUnity()
     {
