@@ -403,7 +403,7 @@ public class ConfigManage
 		ConfigManage.hasDownError = false;
 		ConfigManage.MainText = string.Empty;
 		ConfigManage configManage = new ConfigManage();
-		configManage.CheckAllConfigVer("game/gameconfigver_w", 2, new CheckConfigFinshCallBack(ConfigManage.OneConfigCheckFinish));
+		configManage.CheckAllConfigVer(GameConfig.GameconfigverFile, 2, new CheckConfigFinshCallBack(OneConfigCheckFinish));
 	}
 
 	private static void OneConfigCheckFinish(int ret, object arg)
@@ -421,7 +421,7 @@ public class ConfigManage
 
 	public static SrcItemConfig GetSrcItemConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/srcitem");
+		string configInfo = GetConfigInfo(GameConfig.SrcItemConfigFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<SrcItemConfig>(configInfo);
@@ -431,7 +431,7 @@ public class ConfigManage
 
 	public static ShopConfig GetShopConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/shop");
+		string configInfo = GetConfigInfo(GameConfig.ShopConfigFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<ShopConfig>(configInfo);
@@ -441,7 +441,7 @@ public class ConfigManage
 
 	public static TaskConfig GetTaskConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/task");
+		string configInfo = GetConfigInfo(GameConfig.TaskConfigFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<TaskConfig>(configInfo);
@@ -451,7 +451,7 @@ public class ConfigManage
 
 	public static VipConfig GetVipConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/vipinfo");
+		string configInfo = GetConfigInfo(GameConfig.VIPConfigFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<VipConfig>(configInfo);
@@ -461,7 +461,7 @@ public class ConfigManage
 
 	public static GameSet GetGameSetConfig()
 	{
-		string text = ConfigManage.ReadConfig("gameset");
+		string text = ReadConfig(GameConfig.GameSetFile);
 		if (text != null)
 		{
 			return JsonMapper.ToObject<GameSet>(text);
@@ -471,7 +471,7 @@ public class ConfigManage
 
 	public static GameRuleXml GetGameRuleConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/gameRule");
+		string configInfo = GetConfigInfo(GameConfig.GameRuleFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<GameRuleXml>(configInfo);
@@ -481,7 +481,7 @@ public class ConfigManage
 
 	public static FAQAndTitle GetGameFAQAndTitleConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/gamefaqandtitle");
+		string configInfo = GetConfigInfo(GameConfig.GameFAQAndTitleFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<FAQAndTitle>(configInfo);
@@ -492,12 +492,12 @@ public class ConfigManage
 	public static void SaveGameSet(GameSet config)
 	{
 		string content = JsonMapper.ToJson(config);
-		ConfigManage.SaveFile("gameset", content);
+		SaveFile(GameConfig.GameSetFile, content);
 	}
 
 	public static LoginPrize GetLoginPrizeConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/gameloginprize");
+		string configInfo = GetConfigInfo(GameConfig.GameLoginPrizeFile);
 		if (configInfo != null)
 		{
 			return XMlDesSer.XmlDeserialize<LoginPrize>(configInfo);

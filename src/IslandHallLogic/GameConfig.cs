@@ -863,7 +863,7 @@ public class GameConfig
 
 	public static void InitGameConfig()
 	{
-		string configInfo = ConfigManage.GetConfigInfo("game/gameconfig");
+		string configInfo = ConfigManage.GetConfigInfo(GameConfig.GameConfigFile);
 		if (configInfo != null)
 		{
 			GameConfigXML gameConfigXML = XMlDesSer.XmlDeserialize<GameConfigXML>(configInfo);
@@ -889,7 +889,7 @@ public class GameConfig
 	public static void ConfigInit()
 	{
 		GameConfig.InitGameConfig();
-		string configInfo = ConfigManage.GetConfigInfo("game/hallurl_w");
+		string configInfo = ConfigManage.GetConfigInfo(GameConfig.HallUrlFile);
 		if (configInfo != null)
 		{
 			GameConfig.hallURL = XMlDesSer.XmlDeserialize<HallURL>(configInfo);
