@@ -866,22 +866,21 @@ public class GameConfig
 		string configInfo = ConfigManage.GetConfigInfo(GameConfig.GameConfigFile);
 		if (configInfo != null)
 		{
-			GameConfigXML gameConfigXML = XMlDesSer.XmlDeserialize<GameConfigXML>(configInfo);
-			GameConfig.configxml = gameConfigXML;
-			string[] array = GameConfig.configxml.Player_Sound1.Split(new char[]
+			GameConfig.configxml = XMlDesSer.XmlDeserialize<GameConfigXML>(configInfo);
+			string[] sounds1 = GameConfig.configxml.Player_Sound1.Split(new char[]
 			{
 				','
 			});
-			string[] array2 = GameConfig.configxml.Player_Sound2.Split(new char[]
+			string[] sounds2 = GameConfig.configxml.Player_Sound2.Split(new char[]
 			{
 				','
 			});
-			int num = array.Length;
-			GameConfig.PlayerSoundIndex = new int[2, num];
-			for (int i = 0; i < num; i++)
+			int count = sounds1.Length;
+			GameConfig.PlayerSoundIndex = new int[2, count];
+			for (int i = 0; i < count; i++)
 			{
-				GameConfig.PlayerSoundIndex[0, i] = Convert.ToInt32(array[i]);
-				GameConfig.PlayerSoundIndex[1, i] = Convert.ToInt32(array2[i]);
+				GameConfig.PlayerSoundIndex[0, i] = Convert.ToInt32(sounds1[i]);
+				GameConfig.PlayerSoundIndex[1, i] = Convert.ToInt32(sounds2[i]);
 			}
 		}
 	}
