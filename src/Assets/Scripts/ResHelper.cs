@@ -187,7 +187,7 @@ public class ResHelper : MonoBehaviour {
 			ItemSrc src = GameConfig.SrcItemList.GetSrcItemById (id);
 			grade =src.Grade;
 		} else {
-			grade = 4;
+			grade = ITEM_COIN_GRADE;
 		}
 		Transform trGrade = null;
 		if (grade > 0) {
