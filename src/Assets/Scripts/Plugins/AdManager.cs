@@ -124,7 +124,7 @@ public class AdManager {
 		int coinCount = 0;
 		foreach (KeyValuePair<string, int> kv in info.bonus) {	// key=itemId, value=count
 			int itemId = int.Parse (kv.Key);
-			if (itemId == 10000) {	// coin
+			if (itemId == ResHelper.ITEM_COIN_ID) {	// coin
 				coinCount += kv.Value;
 			}
 		}
