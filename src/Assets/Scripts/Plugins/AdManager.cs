@@ -139,7 +139,7 @@ public class AdManager {
 	/// 免费金币：手动调用，每分钟最多调用一次
 	/// </summary>
 	public void ShowFreeCoin() {
-		int leftTime = Mathf.CeilToInt ((float)(gapShowTime - (MessageLogic.Time_Server - lastShowTime)));
+		int leftTime = Mathf.CeilToInt (gapShowTime - (MessageLogic.Time_Server - lastShowTime));
 		if (leftTime > 0) {
 			UIManage.Self.GetFrm<UIFrmTipsModal> ().Show (string.Format ("您观看视频的频率过高，\n请{0}秒后再来!", leftTime));
 			return;
@@ -227,7 +227,7 @@ public class AdManager {
 		}
 		AdGetConfInsert info = ConfData.insert;
 
-		int leftTime = Mathf.CeilToInt ((float)(info.cd - (MessageLogic.Time_Server - lastInsertTime)));
+		int leftTime = Mathf.CeilToInt (info.cd - (MessageLogic.Time_Server - lastInsertTime));
 		if (leftTime > 0) { // 未到广告时间间隔
 			Debug.Log ("ShowInsert: left time=" + leftTime);
 			return;
