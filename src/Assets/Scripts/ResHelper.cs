@@ -255,15 +255,15 @@ public class ResHelper : MonoBehaviour {
 	
 	public string GetItemName(int itemid) {
 		int itemId = itemid;
-		string path = string.Empty;
+		string itemName = string.Empty;
 		if (itemid < ITEM_COIN_ID) {
 			ItemSrc src = GameConfig.SrcItemList.GetSrcItemById (itemid);
-			path =src.SrcName;
+			itemName =src.SrcName;
 		} else {
 			itemId = itemid - ITEM_COIN_ID;
-			path = ConstString.CoinName[itemId];
+			itemName = ConstString.CoinName[itemId];
 		}
-		return path;
+		return itemName;
 	}
 	
 	public GameObject AddBackCollider(Transform parent) {
