@@ -181,9 +181,9 @@ public class SoundHelper : MonoBehaviour {
 	/// <summary>
 	/// 播放用户录音播报，并且进行声音渐变处理
 	/// </summary>
-	/// <param name="date">录音数据</param>
-	public void PlaySound(byte[] date,bool isloop){
-		AudioClip clip=RecordSound.byte2AudioClip(date);
+	/// <param name="data">录音数据</param>
+	public void PlaySound(byte[] data,bool isloop){
+		AudioClip clip=RecordSound.byte2AudioClip(data);
 		if(clip!=null){
 			AudioSource source=null;
 			foreach(AudioSource ad in allAudio){
