@@ -1,5 +1,5 @@
 // Stand-in game server, table part: desks of three seats (the players and the server's bots), and the hand of
-// 卡五星 (table.md §3): ready 4_1, stakes 4_12, jiabei (2_74 item 3) and piao 4_9, deal 4_10, draw 4_20,
+// 卡五星: ready 4_1, stakes 4_12, jiabei (2_74 item 3) and piao 4_9, deal 4_10, draw 4_20,
 // discard and answers 4_21, 亮倒 4_13, hu question 4_22, banner 4_48, reveal 4_49, settlement 4_50, end 4_100,
 // reconnect 2_99 + 4_60.
 // Order of a hand: every seat ready (sitting down counts as ready; bots always are) → 4_12 → the players

@@ -413,14 +413,14 @@ public static partial class WebServer
 		}
 	}
 
-	// C1: [0] 文件列表地址 (客户端版本与服务器相同时为空) | 各开关
+	// 配置检查, 回答 [0] 文件列表地址 (客户端版本与服务器相同时为空) | 各开关
 	static Reply ConfigCheck(Req r)
 	{
 		string list = r.Int("ver") != listVer ? urls["CONFIG_LIST"] : string.Empty;
 		return Text(list + "|" + string.Join("|", CheckFlags));
 	}
 
-	// C2: 文件列表, 客户端原样存为 game/gameconfigver_w (所以带 ver 和 check)
+	// 文件列表, 客户端原样存为 game/gameconfigver_w (所以带 ver 和 check)
 	static Reply ConfigList(Req r)
 	{
 		StringBuilder sb = new StringBuilder();
@@ -431,7 +431,7 @@ public static partial class WebServer
 		return Xml(sb.ToString());
 	}
 
-	// C3: 按 fid 下载一个文件的全文
+	// 按 fid 下载一个文件的全文
 	static Reply ConfigFile(Req r)
 	{
 		int fid = r.Int("fid");
