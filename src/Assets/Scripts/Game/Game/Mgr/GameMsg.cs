@@ -81,10 +81,10 @@ public class GameMsg : MonoBehaviour
     {
         MessageData msgData = new MessageData();
         MessageManage.InitMessageHead(msgData, 4, 1);
-        byte msg = (byte)10;
+        byte msg = 10;
         if (isReady)
         {
-            msg = (byte)20;
+            msg = 20;
         }
         msgData.WriteDate(msg);
         MessageManage.SendMessage(msgData);
@@ -129,7 +129,7 @@ public class GameMsg : MonoBehaviour
         msgData.WriteDate(SiteId);
         byte n = (byte)Liangpai.Count;
         msgData.WriteDate(n);
-        Liangpai.Sort((a, b) => {return (int)a - (int)b; });
+        Liangpai.Sort((a, b) => {return a - b; });
         foreach (var pai in Liangpai)
         {
             msgData.WriteDate(pai);
@@ -218,7 +218,7 @@ public class GameMsg : MonoBehaviour
     }
     private void DealMsg_4_11(MessageData msg)
     {
-        GameMsg.Self.SendMsg_4_11();  
+        SendMsg_4_11();  
     }
     private void DealMsg_4_12(MessageData msg)
     {
@@ -420,7 +420,7 @@ public class GameMsg : MonoBehaviour
             lastSuanfen.defen[playerIndex] = maCoin;
             Int64 current = msg.ReadInt64();
             byte baohuSiteId = msg.ReadByte();
-            if (baohuSiteId != (byte)10)
+            if (baohuSiteId != 10)
             {
                 lastSuanfen.Baohuseat = baohuSiteId;
             }
@@ -431,7 +431,7 @@ public class GameMsg : MonoBehaviour
             }
             byte unUse2 = msg.ReadByte();
             byte typeCount = msg.ReadByte();
-            for (int isHazi = 0; isHazi < typeCount; isHazi++)
+            for (int typeIndex = 0; typeIndex < typeCount; typeIndex++)
             {
                 byte pai_1 = msg.ReadByte();
                 byte pai_2 = msg.ReadByte();
@@ -439,10 +439,10 @@ public class GameMsg : MonoBehaviour
                 byte isHaizi = msg.ReadByte();
             }
             byte sffd = msg.ReadByte();
-            Int64 a = Desk.Players[playerIndex].m_Coin0;
+            Int64 coin = Desk.Players[playerIndex].m_Coin0;
             Int64 minCoin = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[Room.currRoomInfo.coinType].limitMin;
-            Int64 c = a + lastSuanfen.defen[playerIndex];
-            if (c < minCoin)
+            Int64 coinAfter = coin + lastSuanfen.defen[playerIndex];
+            if (coinAfter < minCoin)
             {
                 lastSuanfen.isdafei[playerIndex] = true;
             }
@@ -455,18 +455,18 @@ public class GameMsg : MonoBehaviour
         int fangjiandijing = msg.ReadInt32();
         int unUse1 = msg.ReadInt32();
         int caifubeilv = msg.ReadInt32();
-        byte[] localData = new byte[3];
-        byte[] handPaiCountData = new byte[3];
+        byte[] localData = new byte[Desk.DeskPlayerNum];
+        byte[] handPaiCountData = new byte[Desk.DeskPlayerNum];
         msg.ReadDate(ref localData);
-        byte playerCount = 3;
+        byte playerCount = Desk.DeskPlayerNum;
         for (byte i = 0; i < playerCount; i++)
         {
             byte pIndex = Desk.GetPlayerIndexBySiteId(i);
             handPaiCountData[pIndex] = localData[i];
         }
         List<byte> selfHandPai = new List<byte>();
-        byte index2 = 0;
-        while (index2 < handPaiCountData[0])
+        byte index = 0;
+        while (index < handPaiCountData[0])
         {
             byte paiValue = msg.ReadByte();
             byte paiValueCount = msg.ReadByte();
@@ -474,7 +474,7 @@ public class GameMsg : MonoBehaviour
             {
                 selfHandPai.Add(paiValue);
             }
-            index2 = (byte)(index2 + paiValueCount);
+            index = (byte)(index + paiValueCount);
         }
         byte[] gangInfo = new byte[4]; 
         msg.ReadDate(ref gangInfo);
@@ -489,10 +489,10 @@ public class GameMsg : MonoBehaviour
         List<byte> handpai = new List<byte>();
         for (int i = 0; i < handpaiCount; i++)
         {
-            byte karen = msg.ReadByte();
-            if (!currOutPais.Contains(karen))
+            byte pai = msg.ReadByte();
+            if (!currOutPais.Contains(pai))
             {
-                handpai.Add(karen);
+                handpai.Add(pai);
             }
         }
         byte pengCount = msg.ReadByte();
