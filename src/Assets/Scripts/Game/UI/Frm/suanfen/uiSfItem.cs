@@ -22,11 +22,11 @@ public class uiSfItem : MonoBehaviour {
     #endregion
 
     void Awake() {
-        Transform up = null;
+        Transform item = null;
         for (int i = 0;i < objItem.Length;i++) {
-            up = objItem[i].transform;
-            itemArr[i,0] = up.Find("txt00").GetComponent<UILabel>();
-            itemArr[i,1] = up.Find("txt01").GetComponent<UILabel>();
+            item = objItem[i].transform;
+            itemArr[i,0] = item.Find("txt00").GetComponent<UILabel>();
+            itemArr[i,1] = item.Find("txt01").GetComponent<UILabel>();
         }
 
     }
@@ -90,11 +90,11 @@ public class uiSfItem : MonoBehaviour {
     }
 
     public void ShowDefen(long defen) {
-        string a = "+";
+        string sign = "+";
         if (defen < 0) {
-            a = "-";
+            sign = "-";
         }
-        StartCoroutine(numberAni(txtDefen, 0, (long)Mathf.Abs(defen), a, 1f));
+        StartCoroutine(numberAni(txtDefen, 0, (long)Mathf.Abs(defen), sign, 1f));
     }
 
     /// <summary>
@@ -106,7 +106,6 @@ public class uiSfItem : MonoBehaviour {
     /// <param name="flg">数字前的符号</param> 
     IEnumerator numberAni(UILabel lable, long num1, long num2, string flg, float time) {
         long endNum = num2;
-        string lable_bstr = flg;
         float maxNumTime = 0.4f;                //最多的数字显示时间
         bool bPlayer = false;
         string str1 = num1.ToString();
@@ -158,18 +157,18 @@ public class uiSfItem : MonoBehaviour {
                 string endStr = string.Empty;
                 smoothval = passTime / time;
                 if (passTime < time) {
-                    int temp = (int)(Mathf.Lerp((float)bEachNum[currlen], (float)(eEachNum[currlen] + 20), smoothval));
-                    temp = temp % 10;
-                    if (temp == 0) {
-                        temp = 1;
+                    int rollDigit = (int)(Mathf.Lerp(bEachNum[currlen], eEachNum[currlen] + 20, smoothval));
+                    rollDigit = rollDigit % 10;
+                    if (rollDigit == 0) {
+                        rollDigit = 1;
                     }
-                    int temp2 = bEachNum[currlen];
-                    bEachNum[currlen] = temp;
+                    int beginDigit = bEachNum[currlen];
+                    bEachNum[currlen] = rollDigit;
                     for (int i = 0; i < bEachNum.Length; i++)
                     {
                         endStr += bEachNum[i];
                     }
-                    bEachNum[currlen] = temp2;
+                    bEachNum[currlen] = beginDigit;
                 } else {
                     bEachNum[currlen] = eEachNum[currlen];
                     currlen = currlen - 1;
@@ -188,7 +187,7 @@ public class uiSfItem : MonoBehaviour {
                     }
                 }
                 long lab_text = System.Int64.Parse(endStr);
-                lable.text = lable_bstr + lab_text.ToString();
+                lable.text = flg + lab_text.ToString();
             }
             yield return 2;
         }
