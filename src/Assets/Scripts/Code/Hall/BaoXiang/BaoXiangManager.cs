@@ -110,8 +110,8 @@ public class BaoXiangManager
 		}
 		else
 		{
-			BaoXiangJdConf group = Self.getJdConfById(UserJd.num1);
-			Need = group.val1;
+			BaoXiangJdConf jdConf = Self.getJdConfById(UserJd.num1);
+			Need = jdConf.val1;
 			Done = Mathf.Min(UserJd.val, Need);
 		}
 	}
@@ -433,8 +433,7 @@ public class BaoXiangManager
 	public BaoXiangJdConf getJdConfById(int id)
 	{
 		BaoXiangBoxInfo boxInfo = getBoxInfoCurRoom();
-		BaoXiangJdConf group = getJdConfByIdAndGroup(UserJd.num1, boxInfo.group3);
-		return group;
+		return getJdConfByIdAndGroup(UserJd.num1, boxInfo.group3);
 	}
 
 	public void MessageLogic_event_DecodeMsg_2_11(int ret, int opt, CurrRoomInfo roomInfo, string desc)

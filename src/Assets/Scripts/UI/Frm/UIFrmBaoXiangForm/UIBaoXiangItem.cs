@@ -89,8 +89,7 @@ public class UIBaoXiangItem : MonoBehaviour
         {
             PrizeNumLabel.text = "x" + boxPrize.val;
 
-            string item_name = ResHelper.Self.GetItemName(boxPrize.item);
-            PrizeNameLabel.text = item_name;
+            PrizeNameLabel.text = ResHelper.Self.GetItemName(boxPrize.item);
 
             PrizeIconTexture.gameObject.SetActive(true);
             ResHelper.Self.AddItemToUI(boxPrize.item, PrizeIconTexture, MAX_WIDTH);
