@@ -275,7 +275,6 @@ public class Regest
 
 	private static IEnumerator IEAuto_Regest(MonoBehaviour mono, RegistResult RegCallBack)
 	{
-		string text = string.Empty;
 		Json_AutoRet_Type autoinfo = null;
 		WWWForm form = new WWWForm();
 		form.AddField("type",(int)Application.platform);
@@ -287,8 +286,7 @@ public class Regest
 		yield return www;
 		if(www.error == null)
 		{
-			text = www.text;
-			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
+			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(www.text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
 			if(autoinfo != null)
 			{
 				mono.StartCoroutine(IERegistUser(Reg_Type.REG_EMAIL, autoinfo.uid, autoinfo.pwd, autoinfo.nick, autoinfo.Spint, autoinfo.Sexint, autoinfo.Headint, "0", RegCallBack));
@@ -311,7 +309,6 @@ public class Regest
 	
 	private static IEnumerator _Reg(MonoBehaviour mono, string uname, string pwd, RegistResult RegCallBack)
 	{
-		string text = string.Empty;
 		Json_AutoRet_Type autoinfo = null;
 		WWWForm form = new WWWForm();
 		form.AddField("type",(int)Application.platform);
@@ -323,8 +320,7 @@ public class Regest
 		yield return www;
 		if(www.error == null)
 		{
-			text = www.text;
-			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
+			try { autoinfo = JsonMapper.ToObject<Json_AutoRet_Type>(www.text); } catch (Exception) { }	//回复不是 JSON: 下面回调失败
 			if(autoinfo != null)
 			{
 				autoinfo.uid = uname;
@@ -563,11 +559,10 @@ public class Regest
 		return 0;	//可以使用
 	}
 
-	private static string str2utf8(string str1)
+	private static string str2utf8(string str)
 	{
 		System.Text.Encoding utf8 = System.Text.Encoding.GetEncoding("utf-8");
-		byte[] utf8Bytes = utf8.GetBytes(str1);
-		string str2 = System.Text.Encoding.UTF8.GetString(utf8Bytes);
-		return str2;
+		byte[] utf8Bytes = utf8.GetBytes(str);
+		return System.Text.Encoding.UTF8.GetString(utf8Bytes);
 	}
 }
