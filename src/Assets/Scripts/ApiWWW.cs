@@ -11,7 +11,7 @@ public static class ApiWWW
 		string posturl = string.Format("{0}/{1}/{2}", GameConfig.URL_API, com, task);
 
 		WWWForm form = new WWWForm();
-		string arg2 = string.Empty;
+		string query = string.Empty;
 
 		if (null == dict)
 			dict = new Dictionary<string, string>();
@@ -32,17 +32,17 @@ public static class ApiWWW
 		foreach (KeyValuePair<string, string> kv in dict)
 		{
 			form.AddField(kv.Key, kv.Value);
-			arg2 += string.Format("&{0}={1}", kv.Key, kv.Value);
+			query += string.Format("&{0}={1}", kv.Key, kv.Value);
 		}
 
 
-		WWWArg arg3 = new WWWArg();
-		arg3.arg = arg;
-		arg3.callback = callback;
+		WWWArg wwwArg = new WWWArg();
+		wwwArg.arg = arg;
+		wwwArg.callback = callback;
 
-		Debug.Log("ApiWWW.request: " + posturl + "?" + arg2);
+		Debug.Log("ApiWWW.request: " + posturl + "?" + query);
 
-		GameWWW.DownLoad(posturl, form, arg3, response);
+		GameWWW.DownLoad(posturl, form, wwwArg, response);
 	}
 
 	private static void response(WWW www, object arg)
