@@ -181,7 +181,7 @@ public class uiUserinfo : MonoBehaviour
 	public void ShowGangfen(byte playerIndex,PaiOper oper,byte gangbei)
 	{
 		long gangfen = 0;
-		byte beilv = 5;
+		byte paySite = 5;
 
 		byte bei = (byte)(gangbei & 0X0F);
 		byte sh = (byte)Mathf.Pow(2, bei);
@@ -189,38 +189,38 @@ public class uiUserinfo : MonoBehaviour
 		DeskData dataD = GameRun.Self.currDeskData;
 		if (oper == PaiOper.OPER_MGANG)//玩家座下的杠
 		{
-			beilv = (byte)(gangbei >> 4);
+			paySite = (byte)(gangbei >> 4);
 			gangfen = dataD.DeskDijin * 2 * sh;
 		}
-		else if (oper == PaiOper.OPER_BGANG || beilv == 0)//自己的点杠用底注
+		else if (oper == PaiOper.OPER_BGANG || paySite == 0)//自己的点杠用底注
 		{
 			gangfen = dataD.DeskDijin * sh;
 		}
-		else if (oper == PaiOper.OPER_AGANG || beilv == 0)//自己的暗杠用双倍底注
+		else if (oper == PaiOper.OPER_AGANG || paySite == 0)//自己的暗杠用双倍底注
 		{
 			gangfen = dataD.DeskDijin * 2 * sh;
 		}
 
 		if (oper == PaiOper.OPER_AGANG || oper == PaiOper.OPER_BGANG || oper == PaiOper.OPER_MGANG)//都得到了杠的飘分参数
 		{
-			if (beilv == 5)//杠自己，其他2家各扣分
+			if (paySite == 5)//杠自己，其他2家各扣分
 			{
-				long ff = 0;
+				long winFen = 0;
 				for (int i = 0; i < 3; i++)
 				{
 					if (i != playerIndex)
 					{
 						ShowPiaoFen(i, -1 * gangfen);
-						ff += gangfen;
+						winFen += gangfen;
 					}
 				}
-				ShowPiaoFen(playerIndex, ff);
+				ShowPiaoFen(playerIndex, winFen);
 			}
 			else
 			{
-				byte ff = Desk.GetPlayerIndexBySiteId(beilv);
+				byte payIndex = Desk.GetPlayerIndexBySiteId(paySite);
 				ShowPiaoFen(playerIndex, gangfen);
-				ShowPiaoFen(ff, -1 * gangfen);
+				ShowPiaoFen(payIndex, -1 * gangfen);
 			}
 		}		
 	}
