@@ -189,9 +189,9 @@ public class Account
 		{
 			return JsonMapper.ToObject<AccountListInfo>(tmpJson);
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.Log("err=" + e2.Message);
+			UnityEngine.Debug.Log("err=" + e.Message);
 			return null;
 		}
 	}
