@@ -219,12 +219,12 @@ public static class Award
 			XmlNode xmlNode = xmlDoc.SelectSingleNode("//user");
 			ret = int.Parse(xmlNode.Attributes["state"].Value);
 
-			long tmp = long.Parse(xmlNode.Attributes["dhk"].Value);
+			long dhk = long.Parse(xmlNode.Attributes["dhk"].Value);
 
 			switch (ret)
 			{
 				case 9:
-					Desk.Players[0].m_Coin5 = tmp;
+					Desk.Players[0].m_Coin5 = dhk;
 
 					break;
 				case 6:
