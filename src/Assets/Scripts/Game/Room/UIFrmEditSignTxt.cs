@@ -14,8 +14,8 @@ public class UIFrmEditSignTxt : UIFrmBase
 
     public void sm_OK_click()
     {
-        string surl = txtSignTxt.value.Trim();
-        if (surl != string.Empty && !Desk.Players[0].Autograph.Trim().Equals(surl))
+        string sign = txtSignTxt.value.Trim();
+        if (sign != string.Empty && !Desk.Players[0].Autograph.Trim().Equals(sign))
         {
             UIManage.Self.ChangeUserInfo(6, txtSignTxt.value);
         }
