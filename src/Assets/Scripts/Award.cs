@@ -117,7 +117,7 @@ public static class Award
 
 			IsLoadXml = true;
 		}
-		catch (Exception e2)
+		catch (Exception e)
 		{
 		}
 
